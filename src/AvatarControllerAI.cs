@@ -1,0 +1,9 @@
+/// <summary>
+/// Has no state or behaviour.
+/// </summary>
+public class AvatarControllerAI
+{
+    public AvatarControllerAI()
+    {
+    }
+}

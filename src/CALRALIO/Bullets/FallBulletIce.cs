@@ -1,0 +1,51 @@
+using CALRALIO.Bot;
+using CALRALIO.Ground.Signals;
+using CALRALIO.Humanoid;
+using CALRALIO.Types;
+using CALRALIO.Types.BulletTypes;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace CALRALIO.Bullets
+{
+    public class FallBulletIce : FallBullet
+    {
+        public FallBulletIce()
+        {
+            base.SetBulletType(BulletType.FALL_ICE_BULLET);
+        }
+
+        protected override void OnTriggerEnter(Collider other)
+        {
+            List<HumanoidController> list = CALRALIO.Core.ObjectReferences.humanoidManagerSettings.GetAllActiveHumanoidControllers();
+            for (int i=list.Count-1; i>-1; --i)
+            {
+                int damage = this.GetDamage();
+                HumanoidController humanoidController = list[i];
+                if (humanoidController.IfDead() == true)
+                    continue;
+                Vector3 vector = humanoidController.GetPosition() - this.GetPosition();
+                float num = vector.sqrMagnitude;
+                if (num < this.radius)
+                {
+                    float num2 = 1f - num / this.radius;
+                    // num2 runs from 1 at the centre to 0 at the edge, so the outer tiers are
+                    // reduced twice: at 0.5, damage 100 becomes 80, then 40.
+                    if (num2 < 0.3f)
+                        damage = (int)((float)damage * 0.5f);
+                    else if (num2 < 0.6f)
+                        damage = (int)((float)damage * 0.8f);
+                    damage = (int)(damage * num2);
+                    if (damage > 0)
+                        humanoidController.Damage(damage, true);
+
+                    // Every living unit in range is cast to BotController, and the slow is applied
+                    // even when the damage truncates to zero.
+                    BotController botController = (BotController)humanoidController;
+                    botController.AddModifier(ModifierTypes.ModifierType.SPEED_REDUCE, -1f);
+                }
+            }
+            this.Deactevate();
+        }
+    }
+}

@@ -173,7 +173,7 @@ public class BotRunModeController : MonoBehaviour {
 	}
 
 	private CapsuleCollider GetCapsuleCollider() {
-		return hashCapsuleCollider ?? (hashCapsuleCollider = collider as CapsuleCollider);
+		return hashCapsuleCollider ?? (hashCapsuleCollider = GetComponent<Collider>() as CapsuleCollider);
 	}
 
 	private CALRALIO.Bot.BotController GetBotController() {
@@ -206,6 +206,6 @@ public class BotRunModeController : MonoBehaviour {
 	}
 
 	public Rigidbody GetRigidbody() {
-		return this.hashRigidbody ?? (this.hashRigidbody = this.rigidbody);
+		return this.hashRigidbody ?? (this.hashRigidbody = this.GetComponent<Rigidbody>());
 	}
 }

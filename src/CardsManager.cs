@@ -2,28 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using SmartLocalization;
 using CALRALIO.Core;
-using CALRALIO.Commands;
 using CALRALIO.Players;
-using CALRALIO.InterfacesService;
-using CALRALIO.UserData;
 using CALRALIO.Bot;
 using CALRALIO.Settings;
 using CALRALIO.Humanoid;
 using CALRALIO.Types;
 using CALRALIO.Types.GameObjectTypes;
-using CALRALIO.Types.AttackerPartTypes;
-using CALRALIO.Conditions;
-using CALRALIO.Orders;
-using CALRALIO.Types.CauseTypes;
-using CALRALIO.Types.AttackerTypes;
 using CALRALIO.Types.SpellTypes;
-using CALRALIO.States;
-using CALRALIO.Types.AbilityTypes;
-using CALRALIO.Localizations;
-using CALRALIO.Weapons;
-using CALRALIO.Types.ParticleCreatorEffectsTypes;
 
 public class CardsManager : MonoBehaviour
 {
@@ -516,9 +502,9 @@ public class CardsManager : MonoBehaviour
                 foreach (HumanoidController ally in allies)
                 {
                     // Total health is raised first and then current health by the same amount, so
-                    // the ally's health fraction doesn't drop. The bar isn't notified here.
+                    // the ally's health fraction doesn't drop. No health popup is shown here.
                     ally.IncreaseTotalHealth(additionalIntValue);
-                    ally.AddHealth(additionalIntValue, notifyHealthBar: false);
+                    ally.AddHealth(additionalIntValue, showNguiLable: false);
                 }
             }
             else if (spellType == SpellType.PASSIVE_SHILD_INCREASE)
@@ -539,7 +525,7 @@ public class CardsManager : MonoBehaviour
 
         // Every purchase, active or passive and from either team, is listed in the bought-spells
         // panel. The player flag tells the panel which kind it is.
-        ObjectReferences.topRightAnchor.GetPanelBoughtPlayerSpells().CreateNguiSpellInfoController(spellType, team: team, isPlayer: gameObjectType == GameObjectType.PLAYER);
+        ObjectReferences.topRightAnchor.GetPanelBoughtPlayerSpells().CreateNguiSpellInfoController(spellType, team: team, isSpellForPlayer: gameObjectType == GameObjectType.PLAYER);
     }
 
     /// <summary>

@@ -4,6 +4,7 @@ using CALRALIO.Interfaces;
 using CALRALIO.MainMenuScene;
 using CALRALIO.Modules;
 using CALRALIO.Types;
+using GameObjectTypes = CALRALIO.Types.GameObjectTypes;
 using CALRALIO.Humanoid;
 using UnityEngine;
 
@@ -101,7 +102,7 @@ public abstract class HumanoidJumpMode : MonoBehaviour
 				break;
 			case JumpState.ROTATE_TO_POINT:
 				GetHumanoidController().RotateToTarget(currentOffMeshLinkData.endPos);
-				float angle = CALRALIO_Helper.GetAngleBetweenTwoObjects(GetHumanoidController().GetPosition (), GetTransform().forward, currentOffMeshLinkData.endPos.ModifyReplaceValues(Modify_Y: GetHumanoidController().GetPosition().y));
+				float angle = CALRALIO_Helper.GetAngleBetweenTwoObjects(GetHumanoidController().GetPosition (), GetTransform().forward, currentOffMeshLinkData.endPos.ModifyReplaceValues(y: GetHumanoidController().GetPosition().y));
 				// Waits until the fighter faces the landing point within 15 degrees, measured on
 				// the fighter's own height so slope does not count.
 				if (angle < 15.0f) {
@@ -156,7 +157,7 @@ public abstract class HumanoidJumpMode : MonoBehaviour
 				if (!jumpEndSignalCreated && jumpValue >= 0.7) {
 					jumpEndSignalCreated = true;
 					GroundSignalsAnimationSimpleCircle groundSignalsAnimationSimpleCircle = ObjectReferences.groundSignalsManager.GetAnimationPoolContainer<GroundSignalsAnimationSimpleCircle>().GetObject();
-					groundSignalsAnimationSimpleCircle.Activete(GetHumanoidController().GetPosition().ModifyAddValues(Modify_Y: signalModifyPossitionY), 2.0f, 2.0f);
+					groundSignalsAnimationSimpleCircle.Activete(GetHumanoidController().GetPosition().ModifyAddValues(y: signalModifyPossitionY), 2.0f, 2.0f);
 					GameEngineBase.GetInstance().GetManager<ManagerMusic>().PlayAudioClip(GetGameObject(), ManagerMusicSettings.MusicType.Jump_Circle, false, 0.4f);
 				}
 				if (jumpValue >= 1.0f) {
@@ -171,7 +172,7 @@ public abstract class HumanoidJumpMode : MonoBehaviour
 				Reset();
 				if (GetHumanoidController().GetCurrentMoveToPoint().IfDeathMatchPoint()) {
 					GetHumanoidController().ResetMoveToMust();
-					if (GetHumanoidController().GetGameObjectType() == GameObjectTypes.GameObjectType.PLAYER && GetHumanoidController().GetTeam() == GroupTypes.Type.TEAM_1) {
+					if (GetHumanoidController().GetGameObjectType() == GameObjectTypes.GameObjectType.PLAYER && GetHumanoidController().GetTeamType() == TeamType.TEAM_1) {
 						ObjectReferences.cameraController.StartTargetFollow();
 					}
 				}

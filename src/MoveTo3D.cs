@@ -69,7 +69,7 @@ public class MoveTo3D : MonoBehaviour
         isStrictMode = false;
     }
 
-    public void MoveToStart(Vector3 moveTo, float moveSpeed, bool isLocalPosition, bool isLerpMovement)
+    public void MoveToStart(Vector3 moveTo, float moveSpeed, bool isLocalPosition, bool isLerpMovement = false)
     {
         this.moveSpeed = moveSpeed;
         this.isLocalPosition = isLocalPosition;

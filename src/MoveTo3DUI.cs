@@ -74,7 +74,7 @@ public class MoveTo3DUI : MonoBehaviour
         MoveToStart(moveTo, moveSpeed, false, true);
 	}
 
-    public void MoveToStart(Vector2 moveTo, float moveSpeed, bool isLocalPosition, bool isLerpMovement)
+    public void MoveToStart(Vector2 moveTo, float moveSpeed, bool isLocalPosition, bool isLerpMovement = false)
     {
         isMoveing = true;
 		this.moveSpeed = moveSpeed;

@@ -54,9 +54,9 @@ public class PanelOpenSet : PanelBase
     {
         this.GetGameObject().SetActive(true);
         this.hide = false;
-        // Snaps the panel to its start position at once. The panel stays active until
+        // Slides the panel to its start position. The panel stays active until
         // DisableInherit sets hide and the move stops.
-        this.moveTo3Dui.MoveToStart(new Vector3(0, -100), 400f, instant: true);
+        this.moveTo3Dui.MoveToStart(new Vector3(0, -100), 400f, true);
         
         string price = "buy";
         // Buy stays off unless the store returns details for the product. Taps made before the
@@ -104,7 +104,7 @@ public class PanelOpenSet : PanelBase
         this.hide = true;
         // Hide is set before the move starts, so ListenerMovingStop deactivates the panel once the
         // motion ends.
-        this.moveTo3Dui.MoveToStart(new Vector3(0, 100), 400f, instant: true);
+        this.moveTo3Dui.MoveToStart(new Vector3(0, 100), 400f, true);
     }
 
     private void ListenerMovingStop(MoveTo3DUI script)

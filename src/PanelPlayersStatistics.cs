@@ -3,8 +3,6 @@ using UnityEngine.UI;
 using CALRALIO.Core;
 using CALRALIO.Core.UI;
 using CALRALIO.LauncherScene;
-using CALRALIO.PlayersStatistics;
-using CALRALIO.PlayerStatistics;
 using CALRALIO.Types;
 using CALRALIO.MainScene;
 using CALRALIO.MainMenuScene;

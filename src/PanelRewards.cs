@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using CALRALIO.MainMenuScene;
 using CALRALIO.Types;
+using SpellAnimationTypes = CALRALIO.Types.SpellAnimationTypes;
 using CALRALIO.Achivments;
 
 /// <summary>
@@ -141,7 +142,7 @@ public class PanelRewards : Panel
 		GetGameObject ().SetActive (true);
 		blockAllClicksCollider.enabled = true;
 
-		ManagerMusicSettings.MusicType musicType = allyWin ? ManagerMusicSettings.MusicType.VICTORY : ManagerMusicSettings.MusicType.DEFEAT;
+		ManagerMusicSettings.MusicType musicType = allyWin ? ManagerMusicSettings.MusicType.Event_battle_win : ManagerMusicSettings.MusicType.Event_battle_lose;
 		GameEngineBase.GetInstance().GetManager<ManagerMusic> ().PlayAudioClip(musicType);
 
         if(allyWin)

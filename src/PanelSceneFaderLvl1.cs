@@ -1,6 +1,5 @@
 using UnityEngine;
 using CALRALIO.Core;
-using CALRALIO.TournamentScene;
 using CALRALIO.MainMenuScene;
 
 /// <summary>

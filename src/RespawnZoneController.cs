@@ -1,8 +1,6 @@
 using UnityEngine;
 using CALRALIO.Core;
 
-using CALRALIO.Hierarchy.MapModule;
-using CALRALIO.Js;
 
 /// <summary>
 /// Spawn area for one team, centred on this object.

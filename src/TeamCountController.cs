@@ -1,6 +1,5 @@
 using UnityEngine;
 using CALRALIO.Core;
-using CALRALIO.Visuals;
 
 /// <summary>
 /// Shows one team's count label and runs two independent tasks: a move task (center or top) and an
@@ -175,7 +174,7 @@ public class TeamCountController : MonoBehaviour
 	/// <summary>
 	/// Reduction is shown at once and is not checked against zero.
 	/// </summary>
-	public void ReduceValue(int value)
+	public void ReduceValue(int value = 1)
 	{
 		this.value -= value;
 		countLable.text = this.value.ToString ();

@@ -214,7 +214,7 @@ namespace CALRALIO
 				}
 				else if (CALRALIO_Helper.InArray (spellType, SpellType.FIRE_BULLET, SpellType.ICE_BULLET, SpellType.POISON_BULLET) && GetHumanoidController().IfHasTarget()) 
 				{
-					Vector3 humanoidPos = GetHumanoidController().GetPosition ().ModifyAddValues(Modify_Y: sightHeight);
+					Vector3 humanoidPos = GetHumanoidController().GetPosition ().ModifyAddValues(y: sightHeight);
 					BulletType bulletType = BulletType.NONE;
 					switch (spellType) 
 					{
@@ -232,12 +232,12 @@ namespace CALRALIO
 						if (GetHumanoidController ().GetGameObjectType () == GameObjectType.ROBOT) 
 						{
 							// Robots fire from 0.9 lower than the 0.75 sight height.
-							humanoidPos = humanoidPos.ModifyAddValues(Modify_Y: -0.9f);
+							humanoidPos = humanoidPos.ModifyAddValues(y: -0.9f);
 						}
 						// The flight direction is flattened to the horizontal plane; for these
 						// object types the spawn point is moved half a unit along it, away from
 						// the body.
-						Vector3 moveVector = GetBulletVector (humanoidPos , spellType).ModifyReplaceValues(Modify_Y: 0); 
+						Vector3 moveVector = GetBulletVector (humanoidPos , spellType).ModifyReplaceValues(y: 0); 
 						if (GetHumanoidController ().GetGameObjectType () == GameObjectType.PLAYER || GetHumanoidController ().GetGameObjectType () == GameObjectType.GENERAL || GetHumanoidController ().GetGameObjectType () == GameObjectType.SOLDER) 
 						{
 							humanoidPos = humanoidPos.ModifyAddValues(moveVector * 0.5f);
@@ -313,7 +313,7 @@ namespace CALRALIO
 				}
 				// Assumes a target exists; callers check IfHasTarget first.
 				HumanoidController controller = GetHumanoidController ().GetTarget ();
-				return (controller.GetPosition ().ModifyAddValues(Modify_Y: sightHeight) - bulletPosition).normalized;
+				return (controller.GetPosition ().ModifyAddValues(y: sightHeight) - bulletPosition).normalized;
 			}
 			protected abstract void ListenerAnimationShotEventInherit(SpellType spellType);
 			protected abstract void ActivateShotAnimationInherit(SpellType spellType);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using CALRALIO.Core;
 using CALRALIO.LauncherScene;
 using CALRALIO.MainMenuScene;

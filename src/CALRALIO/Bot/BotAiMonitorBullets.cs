@@ -3,6 +3,7 @@ using CALRALIO.Bullets;
 using CALRALIO.Core;
 using CALRALIO.Humanoid;
 using CALRALIO.Types;
+using BulletTypes = CALRALIO.Types.BulletTypes;
 
 namespace CALRALIO.Bot {
     /// <summary>

@@ -5,6 +5,7 @@ using CALRALIO.Core;
 using CALRALIO.Humanoid;
 using CALRALIO.Interfaces;
 using CALRALIO.Types;
+using GameObjectTypes = CALRALIO.Types.GameObjectTypes;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -7,6 +7,8 @@ using CALRALIO.Interfaces;
 using CALRALIO.MoveToPoints;
 using CALRALIO.Spells;
 using CALRALIO.Types;
+using MoveTaskTypes = CALRALIO.Types.MoveTaskTypes;
+using RotateTaskTypes = CALRALIO.Types.RotateTaskTypes;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using CALRALIO.Core;
-using CALRALIO.Animation;
 
 namespace CALRALIO.Bot {
 	/// <summary>
@@ -60,7 +59,7 @@ namespace CALRALIO.Bot {
 			if (this.currentAnimation == CurrentAnimation.DIE) {
 				// During the final 2.5 seconds of the death timer, the body sinks at 0.5 units per
 				// second.
-				if (!this.hideBodyActivated && this.GetDeactivateTimeLeft () < DURATION.SECOND * 2.5) {
+				if (!this.hideBodyActivated && this.GetDeactivateTimeLeft () < DURATION.SECOND * 2.5 * 1000) {
 					this.hideBodyActivated = true;
 				}
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CALRALIO.Core;
 using CALRALIO.Core.PoolManager;
-using CALRALIO.Core.Tasks;
 using CALRALIO.Humanoid;
 using CALRALIO.MainMenuScene;
 using BulletTypes = CALRALIO.Types.BulletTypes;

@@ -2,6 +2,7 @@ using CALRALIO.Bot;
 using CALRALIO.Ground.Signals;
 using CALRALIO.Humanoid;
 using CALRALIO.Types;
+using ModifierTypes = CALRALIO.Types.ModifierTypes;
 using CALRALIO.Types.BulletTypes;
 using System.Collections.Generic;
 using UnityEngine;

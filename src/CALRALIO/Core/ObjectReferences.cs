@@ -41,7 +41,7 @@ namespace CALRALIO.Core
         /// <summary>
         /// Runtime managers for the battle.
         /// </summary>
-        public static HumanoidManager humanoidManager;
+        public static CALRALIO.Humanoid.HumanoidManager humanoidManager;
         public static BulletsManager bulletsManager;
         public static HumanoidKillManager humanoidKillManager;
         public static PlayersManager playersManager;

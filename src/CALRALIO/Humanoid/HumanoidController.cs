@@ -3,7 +3,6 @@ using CALRALIO.Core;
 using CALRALIO.Bullets;
 using CALRALIO.MoveToPoints;
 using System.Collections.Generic;
-using CALRALIO.BottomLeftScene;
 using CALRALIO.Ngui;
 using CALRALIO.Types;
 using CALRALIO.Bot;
@@ -906,7 +905,7 @@ namespace CALRALIO.Humanoid
 
 		public Rigidbody GetRigidbody()
 		{
-			return hashRigidbody != null ? hashRigidbody : hashRigidbody = rigidbody;
+			return hashRigidbody != null ? hashRigidbody : hashRigidbody = GetComponent<Rigidbody>();
 		}
 
 		public HumanoidWeapon GetHumanoidWeapon()

@@ -3,8 +3,9 @@ using UnityEngine;
 using System.Collections.Generic;
 using CALRALIO.Achivments;
 using CALRALIO.Types;
+using GameObjectTypes = CALRALIO.Types.GameObjectTypes;
 using CALRALIO.Core;
-using CALRALIO.Core.PoolManager;
+using PoolManager = CALRALIO.Core.PoolManager;
 using CALRALIO.Bot;
 using CALRALIO.Players;
 

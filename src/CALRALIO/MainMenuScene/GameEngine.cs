@@ -16,7 +16,7 @@ namespace CALRALIO.MainMenuScene {
         private ModuleLoadScene moduleLoadScene;
         private ModuleMainMenu moduleMainMenu;
         private PanelSceneFader panelSceneFader;
-        private PanelBattleSettings panelBattleSettings;
+        private CALRALIO.MainScene.PanelBattleSettings panelBattleSettings;
 
 
         public GameEngine() {}
@@ -61,7 +61,7 @@ namespace CALRALIO.MainMenuScene {
             }
 
             this.panelSceneFader = GetPanel<PanelSceneFader>();
-            this.panelBattleSettings = GetPanel<PanelBattleSettings>();
+            this.panelBattleSettings = GetPanel<CALRALIO.MainScene.PanelBattleSettings>();
 
             // Fades the scene overlay out over 0.3 seconds to reveal the menu.
             this.panelSceneFader.GetSceneFader().DeactivateSceneFade(0.3f);

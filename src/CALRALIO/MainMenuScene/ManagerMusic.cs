@@ -188,7 +188,7 @@ namespace CALRALIO.MainMenuScene {
 		/// A time of 0 keeps the source's current playhead. A reused source should be at its start,
 		/// since it has been stopped.
 		/// </summary>
-		public void PlayAudioClip(ManagerMusicSettings.MusicType musicType, bool loop, float volume = 1, float time = 0) {
+		public void PlayAudioClip(ManagerMusicSettings.MusicType musicType, bool loop = false, float volume = 1, float time = 0) {
             if (!IfSoundAvailable(musicType)) {
                 return;
             }

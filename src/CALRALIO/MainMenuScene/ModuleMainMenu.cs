@@ -26,7 +26,7 @@ namespace CALRALIO.MainMenuScene {
 
         private ModuleInAppSettings moduleInAppSettings;
 
-		private PanelBattleSettings panelBattleSettings;
+		private CALRALIO.MainScene.PanelBattleSettings panelBattleSettings;
 		private bool panelBattleSettingsShown;
 
 
@@ -38,7 +38,7 @@ namespace CALRALIO.MainMenuScene {
 
             this.moduleInAppSettings = GameEngineBase.GetInstance().GetSettings<ModuleInAppSettings>();
 			
-			this.panelBattleSettings = GameEngineBase.GetInstance().GetPanel<PanelBattleSettings>();
+			this.panelBattleSettings = GameEngineBase.GetInstance().GetPanel<CALRALIO.MainScene.PanelBattleSettings>();
 
 			this.panelMainMenu.OnButtonClick += ListenerPanelMainMenuButtonClick;
 
@@ -102,7 +102,7 @@ namespace CALRALIO.MainMenuScene {
                     this.OnButtonQuickMatchClick(true);
                 }
             }
-            else if (buttonType == PanelMainMenu.ButtonType.buttonBattleSettings) {
+            else if (buttonType == PanelMainMenu.ButtonType.buttonShowBattleSettings) {
 				// The flag is set so the settings-type listener does not slide in a panel that is
 				// already shown.
 				panelBattleSettingsShown = true;

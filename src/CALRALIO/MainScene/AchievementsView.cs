@@ -5,7 +5,6 @@ using CALRALIO.Achivments;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using CALRALIO.MainMenuScene;
-using CALRALIO.Main;
 using CALRALIO.Settings;
 
 namespace CALRALIO.MainScene

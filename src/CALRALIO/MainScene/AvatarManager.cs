@@ -190,7 +190,7 @@ namespace CALRALIO.MainScene
 		/// Wraps to the first avatar after the last, so with three avatars index 2 is followed by
 		/// 0. Throws on an empty list.
 		/// </summary>
-		public AvatarController GetNextAvatar(bool switchToTheNextAvatar)
+		public AvatarController GetNextAvatar(bool switchToTheNextAvatar = true)
 		{
 			var nextIndex = activeAvatarIndex + 1;
 			if (nextIndex >= avatarControllerList.Count)

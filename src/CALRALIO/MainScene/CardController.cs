@@ -2,7 +2,6 @@ namespace CALRALIO.MainScene
 {
     using CALRALIO.Core;
     using CALRALIO.Types.SpellTypes;
-    using CALRALIO.Types.TargetTypes;
     using UnityEngine.UI;
     using UnityEngine;
 

@@ -1,5 +1,6 @@
 using CALRALIO.Core;
 using CALRALIO.Types;
+using SpellTypes = CALRALIO.Types.SpellTypes;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

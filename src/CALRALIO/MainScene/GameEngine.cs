@@ -134,7 +134,7 @@ namespace CALRALIO.MainScene
                 // A quick match skips the map: the picked team is marked busy, saved as main, and
                 // set against a random other special set.
                 ObjectReferences.avatarsSettings.MakeBusySet(allySet);
-                ObjectReferences.avatarsSettings.SaveMainTeamSetId(allySet);
+                ObjectReferences.avatarsSettings.SaveMainTeamSetId(allySet, false);
                 this.moduleLoadScene.LoadBattleScene(false, allySet, ObjectReferences.avatarsSettings.GetRandomSpecialSetId(allySet));
             }
             else {

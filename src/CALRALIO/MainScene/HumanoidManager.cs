@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using CALRALIO.Core;
+using PoolManager = CALRALIO.Core.PoolManager;
 using CALRALIO.Bot;
 using CALRALIO.Humanoid;
 using CALRALIO.Types.GameObjectTypes;
@@ -23,17 +24,17 @@ namespace CALRALIO.MainScene
 		// Настройки и материалы наборов персонажей
 		private class SetHolder
 		{
-			private GameObjectType gameObjectType;
+			private Types.GameObjectTypes.GameObjectType gameObjectType;
 			private int setId;
 			private Material material;
 
-			internal SetHolder(GameObjectType gameObjectType, int setId)
+			internal SetHolder(Types.GameObjectTypes.GameObjectType gameObjectType, int setId)
 			{
 				this.gameObjectType = gameObjectType;
 				this.setId = setId;
 			}
 
-			internal GameObjectType GetGameObjectType()
+			internal Types.GameObjectTypes.GameObjectType GetGameObjectType()
 			{
 				return gameObjectType;
 			}
@@ -52,19 +53,19 @@ namespace CALRALIO.MainScene
 					string type = string.Empty;
 					switch (gameObjectType)
 					{
-						case GameObjectType.PLAYER:
+						case Types.GameObjectTypes.GameObjectType.PLAYER:
 							type = "Player";
 							break;
-						case GameObjectType.GENERAL:
+						case Types.GameObjectTypes.GameObjectType.GENERAL:
 							type = "General";
 							break;
-						case GameObjectType.SOLDER:
+						case Types.GameObjectTypes.GameObjectType.SOLDER:
 							type = "Solder";
 							break;
-						case GameObjectType.ROBOT:
+						case Types.GameObjectTypes.GameObjectType.ROBOT:
 							type = "Robot";
 							break;
-						case GameObjectType.ROBOT_SUPPORT:
+						case Types.GameObjectTypes.GameObjectType.ROBOT_SUPPORT:
 							type = "RobotSupport";
 							break;
 					}
@@ -100,7 +101,7 @@ namespace CALRALIO.MainScene
 			poolContainerPlayerTeam = new PoolManager.PoolContainer<BotController>().SetCreateObjectFunction(() =>
 			{
 				// Every pool creates team 1 characters, so all of them use set 1 materials.
-				BotController botController = (BotController)CreateHumanoid(GameObjectType.PLAYER, 1);
+				BotController botController = (BotController)CreateHumanoid(Types.GameObjectTypes.GameObjectType.PLAYER, 1);
 				// The rank text key is chosen by the localisation active when the object is
 				// created, not when it is later handed out.
 				botController.SetRank(HelperLocalization.GetInstance().IfLocalizationRu() ? "PlayerRu" : "PlayerEn",
@@ -109,24 +110,24 @@ namespace CALRALIO.MainScene
 			});
 			poolContainerGeneralTeam = new PoolManager.PoolContainer<BotController>().SetCreateObjectFunction(() =>
 			{
-				BotController botController = (BotController)CreateHumanoid(GameObjectType.GENERAL, 1);
+				BotController botController = (BotController)CreateHumanoid(Types.GameObjectTypes.GameObjectType.GENERAL, 1);
 				botController.SetRank(HelperLocalization.GetInstance().IfLocalizationRu() ? "GeneralRu" : "GeneralEn",
 					new Color(0.0f, 1.0f, 1.0f, 0.7f));
 				return botController;
 			});
 			poolContainerSolderTeam = new PoolManager.PoolContainer<BotController>().SetCreateObjectFunction(() =>
 			{
-				BotController botController = (BotController)CreateHumanoid(GameObjectType.SOLDER, 1);
+				BotController botController = (BotController)CreateHumanoid(Types.GameObjectTypes.GameObjectType.SOLDER, 1);
 				return botController;
 			});
 			poolContainerRobotSupportTeam = new PoolManager.PoolContainer<RobotSupportController>().SetCreateObjectFunction(() =>
 			{
-				RobotSupportController botController = (RobotSupportController)CreateHumanoid(GameObjectType.ROBOT_SUPPORT, 1);
+				RobotSupportController botController = (RobotSupportController)CreateHumanoid(Types.GameObjectTypes.GameObjectType.ROBOT_SUPPORT, 1);
 				return botController;
 			});
 			poolContainerRobotTeam = new PoolManager.PoolContainer<RobotController>().SetCreateObjectFunction(() =>
 			{
-				RobotController botController = (RobotController)CreateHumanoid(GameObjectType.ROBOT, 1);
+				RobotController botController = (RobotController)CreateHumanoid(Types.GameObjectTypes.GameObjectType.ROBOT, 1);
 				return botController;
 			});
 		}
@@ -169,20 +170,20 @@ namespace CALRALIO.MainScene
 			}
 		}
 		
-		private HumanoidController CreateHumanoid(GameObjectType gameObjectType, int team)
+		private HumanoidController CreateHumanoid(Types.GameObjectTypes.GameObjectType gameObjectType, int team)
 		{
 			Transform charTransform = null;
 			switch (gameObjectType)
 			{
-				case GameObjectType.PLAYER:
-				case GameObjectType.SOLDER:
-				case GameObjectType.GENERAL:
+				case Types.GameObjectTypes.GameObjectType.PLAYER:
+				case Types.GameObjectTypes.GameObjectType.SOLDER:
+				case Types.GameObjectTypes.GameObjectType.GENERAL:
 					charTransform = ObjectReferences.humanoidManagerSettings.GetBotPrefab();
 					break;
-				case GameObjectType.ROBOT_SUPPORT:
+				case Types.GameObjectTypes.GameObjectType.ROBOT_SUPPORT:
 					charTransform = ObjectReferences.humanoidManagerSettings.GetRobotSupportPrefab();
 					break;
-				case GameObjectType.ROBOT:
+				case Types.GameObjectTypes.GameObjectType.ROBOT:
 					charTransform = ObjectReferences.humanoidManagerSettings.GetRobotPrefab();
 					break;
 			}
@@ -214,7 +215,7 @@ namespace CALRALIO.MainScene
 		/// The team number is passed here as the set id, so team and set share one key. Holders are
 		/// created on first request and never removed until the manager is disabled.
 		/// </summary>
-		public Material GetMaterial(GameObjectType gameObjectType, int setId)
+		public Material GetMaterial(Types.GameObjectTypes.GameObjectType gameObjectType, int setId)
 		{
 			SetHolder CHASetHolder = setHolderList.FirstOrDefault(@set =>
 				@set.GetGameObjectType() == gameObjectType && @set.GetSetId() == setId);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CALRALIO.Core;
 using System.Linq;
 using UnityEngine.UI;
-using SmartLocalization;
 
 namespace CALRALIO.MainScene
 {

@@ -1,6 +1,8 @@
 using CALRALIO.MainMenuScene;
 using CALRALIO.Core;
 using CALRALIO.Types;
+using CALRALIO.Types.SpellTypes;
+using CALRALIO.Types.SpellAnimationTypes;
 using CALRALIO.Achivments;
 using CALRALIO.LauncherScene;
 using UnityEngine;
@@ -826,11 +828,11 @@ namespace CALRALIO.MainScene
             // optional ones.
             if (winner)
             {
-                achievements.Insert(0, ObjectReferences.achievementsSettings.GetAchivment(UnityEngine.Random.Range(0, 100) <= threeMedalsSecondChance ? AchievementsSettings.AchievementType.THREE_BUTTLE_WIN : AchievementsSettings.AchievementType.P_ButtleWin));
+                achievements.Insert(0, ObjectReferences.achievementsSettings.GetAchivment(UnityEngine.Random.Range(0, 100) <= threeMedalsSecondChance ? AchievementsSettings.AchievementType.P_ButtleWinLvl1 : AchievementsSettings.AchievementType.P_ButtleWinLvl2));
             }
             else
             {
-                achievements.Insert(0, ObjectReferences.achievementsSettings.GetAchivment(UnityEngine.Random.Range(0, 100) <= threeMedalsSecondChance ? AchievementsSettings.AchievementType.THREE_BUTTLE_PARTICIPATE : AchievementsSettings.AchievementType.P_ButtleParticipate));
+                achievements.Insert(0, ObjectReferences.achievementsSettings.GetAchivment(UnityEngine.Random.Range(0, 100) <= threeMedalsSecondChance ? AchievementsSettings.AchievementType.P_ButtleParticipateLvl1 : AchievementsSettings.AchievementType.P_ButtleParticipateLvl2));
             }
             ObjectReferences.achievementsSettings.SaveAchivments(achievements, avatar.GetSetId());
             // The medals button is revealed, and draws attention, only the first time this avatar
@@ -932,8 +934,8 @@ namespace CALRALIO.MainScene
                     {
                         AvatarController enemyAvatar = (AvatarController)pathHistory.GetLastPoint().GetCurrentGameObject();
                         int avatarWinPercent = FindAvatarWinPercent(avatar, enemyAvatar, pathHistory.GetPenultimatePoint(), pathHistory.GetLastPoint(), false);
-                        int leftCardsForWin = enemyAvatar.GetLeftCardsForWin();
-                        if (leftCardsForWin < 2)
+                        int enemyLeftCardsForWin = enemyAvatar.GetLeftCardsForWin();
+                        if (enemyLeftCardsForWin < 2)
                         {
                             availableOptions.Add(new AvailableOptionsAvatarAi { type = AvailableOptionsAvatarAiType.ENEMY_CLOSE_WIN_1_CARD_LEFT, path = pathHistory, winPercent = avatarWinPercent });
                         }
@@ -1101,7 +1103,7 @@ namespace CALRALIO.MainScene
 
         private void BridgeChange(AvatarController script)
         {
-            mapManager.BridgeChange(script.GetPrevtPoint(), script.GetCurrentPoint());
+            mapManager.BridgeChange(script.GetPrevtPoint(), script.GetCurrentPoint(), true);
         }
 
         private void TurnFinished(AvatarController avatar, bool isWrap)
@@ -1329,7 +1331,7 @@ namespace CALRALIO.MainScene
                 mapManager.DeactivateClickablePoints(avatar.GetCurrentPoint());
             }
             GameEngineBase.GetInstance().GetManager<ManagerMusic>().PlayAudioClip(ManagerMusicSettings.MusicType.Tournament_MoveToPoint_Click, false, 0.15f);
-            avatar.MoveToPoint(script);
+            avatar.MoveToPoint(script, false);
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using SmartLocalization;
 using CALRALIO;
 using CALRALIO.Core;
 using CALRALIO.Achivments;

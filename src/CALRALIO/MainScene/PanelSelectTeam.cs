@@ -19,13 +19,13 @@ namespace CALRALIO.MainScene
         }
 
         [SerializeField]
-        private UIButton prevButton;
+        private CALRALIO.Core.UI.UIButton prevButton;
 
         [SerializeField]
-        private UIButton nextButton;
+        private CALRALIO.Core.UI.UIButton nextButton;
 
         [SerializeField]
-        private UIButton playButton;
+        private CALRALIO.Core.UI.UIButton playButton;
 
         private MoveTo3DUI hashPrevButtonMoveTo3D = null;
 
@@ -136,10 +136,10 @@ namespace CALRALIO.MainScene
 
             // The start positions are the reverse of the hide targets. Prev starts at +200 and
             // next at -200, then they slide past each other.
-            this.GetPrevButtonMoveTo3D().MoveToStart(new Vector2(200f, this.GetPrevButtonMoveTo3D().GetTransform().anchoredPosition.y), time, instant: true);
-            this.GetNextButtonMoveTo3D().MoveToStart(new Vector2(-200f, this.GetNextButtonMoveTo3D().GetTransform().anchoredPosition.y), time, instant: true);
+            this.GetPrevButtonMoveTo3D().MoveToStart(new Vector2(200f, this.GetPrevButtonMoveTo3D().GetTransform().anchoredPosition.y), time, true);
+            this.GetNextButtonMoveTo3D().MoveToStart(new Vector2(-200f, this.GetNextButtonMoveTo3D().GetTransform().anchoredPosition.y), time, true);
 
-            this.GetPlayButtonMoveTo3D().MoveToStart(new Vector2(0f, 110f), time, instant: true);
+            this.GetPlayButtonMoveTo3D().MoveToStart(new Vector2(0f, 110f), time, true);
         }
 
         protected override void DisableInherit()
@@ -158,10 +158,10 @@ namespace CALRALIO.MainScene
 
             float time = 400f;
 
-            this.GetPrevButtonMoveTo3D().MoveToStart(new Vector2(-200f, 0f), time, instant: true);
-            this.GetNextButtonMoveTo3D().MoveToStart(new Vector2(200f, 0f), time, instant: true);
+            this.GetPrevButtonMoveTo3D().MoveToStart(new Vector2(-200f, 0f), time, true);
+            this.GetNextButtonMoveTo3D().MoveToStart(new Vector2(200f, 0f), time, true);
             
-            this.GetPlayButtonMoveTo3D().MoveToStart(new Vector2(0f, -290f), time, instant: true);
+            this.GetPlayButtonMoveTo3D().MoveToStart(new Vector2(0f, -290f), time, true);
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace CALRALIO.MainScene
             this.isPlayButtonEnable = true;
             
             float time = 400f;
-            this.GetPlayButtonMoveTo3D().MoveToStart(new Vector2(0f, 110f), time, instant: true);
+            this.GetPlayButtonMoveTo3D().MoveToStart(new Vector2(0f, 110f), time, true);
         }
 
         public void DisablePlayButton()
@@ -181,7 +181,7 @@ namespace CALRALIO.MainScene
             this.isPlayButtonEnable = false;
             
             float time = 400f;
-            this.GetPlayButtonMoveTo3D().MoveToStart(new Vector2(0f, -290f), time, instant: true);
+            this.GetPlayButtonMoveTo3D().MoveToStart(new Vector2(0f, -290f), time, true);
         }
 
         private void ListenerPrevButtonClickEvent()

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using CALRALIO.Core;
 using CALRALIO.Ngui;
 using CALRALIO.Types;
+using SpellTypes = CALRALIO.Types.SpellTypes;
 using CALRALIO.MainMenuScene;
 using CALRALIO.Settings;
 using CALRALIO.BattleScene;
@@ -626,7 +627,7 @@ namespace CALRALIO.Modules
 		}
 		public void ListenerGiveUpButtonClick()
 		{
-			((GameEngine) GameEngineBase.GetInstance()).LoadNextScene();
+			((BattleScene.GameEngine) GameEngineBase.GetInstance()).LoadNextScene();
 		}
 		public void ListenerSpellFaqClickAction(NguiSpellInfoController spell)
 		{

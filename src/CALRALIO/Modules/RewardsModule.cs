@@ -98,40 +98,40 @@ namespace CALRALIO.Modules
 			{
 				if( goldenMedalForTeam1 )
 				{
-					achievementsForTeam1.Insert( 0, ObjectReferences.achievementsSettings.GetAchivment(AchievementsSettings.AchievementType.T_GoldenMedal ) );
+					achievementsForTeam1.Insert( 0, ObjectReferences.achievementsSettings.GetAchivment(AchievementsSettings.AchievementType.P_ButtleWinLvl1 ) );
 				}
 				else
 				{
-					achievementsForTeam1.Insert( 0, ObjectReferences.achievementsSettings.GetAchivment(AchievementsSettings.AchievementType.T_SilverMedal ) );
+					achievementsForTeam1.Insert( 0, ObjectReferences.achievementsSettings.GetAchivment(AchievementsSettings.AchievementType.P_ButtleWinLvl2 ) );
 				}
 				
 				if( goldenMedalForTeam2 )
 				{
-					achievementsForTeam2.Insert( 0, ObjectReferences.achievementsSettings.GetAchivment(AchievementsSettings.AchievementType.T_SilverGolden) );
+					achievementsForTeam2.Insert( 0, ObjectReferences.achievementsSettings.GetAchivment(AchievementsSettings.AchievementType.P_ButtleParticipateLvl1) );
 				}
 				else
 				{
-					achievementsForTeam2.Insert( 0, ObjectReferences.achievementsSettings.GetAchivment(AchievementsSettings.AchievementType.T_BronzeSilver ) );
+					achievementsForTeam2.Insert( 0, ObjectReferences.achievementsSettings.GetAchivment(AchievementsSettings.AchievementType.P_ButtleParticipateLvl2 ) );
 				}
 			}
 			else
 			{
 				if( goldenMedalForTeam2 )
 				{
-					achievementsForTeam2.Insert( 0, ObjectReferences.achievementsSettings.GetAchivment(AchievementsSettings.AchievementType.T_GoldenMedal ) );
+					achievementsForTeam2.Insert( 0, ObjectReferences.achievementsSettings.GetAchivment(AchievementsSettings.AchievementType.P_ButtleWinLvl1 ) );
 				}
 				else
 				{
-					achievementsForTeam2.Insert( 0, ObjectReferences.achievementsSettings.GetAchivment(AchievementsSettings.AchievementType.T_SilverMedal ) );
+					achievementsForTeam2.Insert( 0, ObjectReferences.achievementsSettings.GetAchivment(AchievementsSettings.AchievementType.P_ButtleWinLvl2 ) );
 				}
 				
 				if( goldenMedalForTeam1 )
 				{
-					achievementsForTeam1.Insert( 0, ObjectReferences.achievementsSettings.GetAchivment(AchievementsSettings.AchievementType.T_SilverGolden) );
+					achievementsForTeam1.Insert( 0, ObjectReferences.achievementsSettings.GetAchivment(AchievementsSettings.AchievementType.P_ButtleParticipateLvl1) );
 				}
 				else
 				{
-					achievementsForTeam1.Insert( 0, ObjectReferences.achievementsSettings.GetAchivment(AchievementsSettings.AchievementType.T_BronzeSilver ) );
+					achievementsForTeam1.Insert( 0, ObjectReferences.achievementsSettings.GetAchivment(AchievementsSettings.AchievementType.P_ButtleParticipateLvl2 ) );
 				}
 			}
 			

@@ -2,7 +2,6 @@ using UnityEngine;
 using CALRALIO.Core;
 using CALRALIO.MainMenuScene;
 using CALRALIO.Types.SpellTypes;
-using SmartLocalization;
 
 namespace CALRALIO.Ngui {
 /// <summary>
@@ -268,7 +267,7 @@ public class NguiSpellInfoController : MonoBehaviour
 			costLabel.gradientTop = new Color(0, 1, 0.5f, 1);
 			// Assumes a ButtonNguiScaleController exists, which Start adds only for for-sale
 			// cards.
-			GetComponent<ButtonNguiScaleController>().AttractAttentionAnimationStart();
+			GetComponent<ButtonNguiScaleController>().AttractAttentionAnimationStart(2.0f);
 			GetBoxCollider().enabled = true;
 			ObjectReferences.gameModule.TutorialActivateCardBuy(this);
 		} else if (spellState == SpellState.ACTIVE_SPELL || spellState == SpellState.TUTORIAL) {

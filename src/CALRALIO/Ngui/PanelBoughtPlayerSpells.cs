@@ -1,6 +1,7 @@
 using UnityEngine;
 using CALRALIO.Core;
 using CALRALIO.Types;
+using SpellTypes = CALRALIO.Types.SpellTypes;
 
 namespace CALRALIO.Ngui
 {

@@ -125,14 +125,13 @@ public class PanelPlayerSpells : Panel
     {
         isSpellsDeactivated = false;
 
-		// Active placeholders animate between sizes 120 and 126. Deactivate uses the smaller pair,
-		// 96 and 101.
-		if (uiSpriteModifierCard1 != null) uiSpriteModifierCard1.Activate(activeSize: 120, deActiveSize: 126, speed: 2.5f, speedFinal: 5f);
-		if (uiSpriteModifierCard2 != null) uiSpriteModifierCard2.Activate(activeSize: 120, deActiveSize: 126, speed: 2.5f, speedFinal: 5f);
-		if (uiSpriteModifierCard3 != null) uiSpriteModifierCard3.Activate(activeSize: 120, deActiveSize: 126, speed: 2.5f, speedFinal: 5f);
-		if (uiSpriteModifierCard4 != null) uiSpriteModifierCard4.Activate(activeSize: 120, deActiveSize: 126, speed: 2.5f, speedFinal: 5f);
-		if (uiSpriteModifierCard5 != null) uiSpriteModifierCard5.Activate(activeSize: 120, deActiveSize: 126, speed: 2.5f, speedFinal: 5f);
-		if (uiSpriteModifierCard6 != null) uiSpriteModifierCard6.Activate(activeSize: 120, deActiveSize: 126, speed: 2.5f, speedFinal: 5f);
+		// Active placeholders grow to 120 x 126. Deactivate uses the smaller size, 96 x 101.
+		if (uiSpriteModifierCard1 != null) uiSpriteModifierCard1.Activate(120, 126, 2.5f, 5f);
+		if (uiSpriteModifierCard2 != null) uiSpriteModifierCard2.Activate(120, 126, 2.5f, 5f);
+		if (uiSpriteModifierCard3 != null) uiSpriteModifierCard3.Activate(120, 126, 2.5f, 5f);
+		if (uiSpriteModifierCard4 != null) uiSpriteModifierCard4.Activate(120, 126, 2.5f, 5f);
+		if (uiSpriteModifierCard5 != null) uiSpriteModifierCard5.Activate(120, 126, 2.5f, 5f);
+		if (uiSpriteModifierCard6 != null) uiSpriteModifierCard6.Activate(120, 126, 2.5f, 5f);
 
 		foreach (NguiSpellInfoController controller in nguiSpellInfoControllers)
         {
@@ -199,12 +198,12 @@ public class PanelPlayerSpells : Panel
 		{
 			isSpellsDeactivated = true;
 
-			if (uiSpriteModifierCard1 != null) uiSpriteModifierCard1.Deactivate(activeSize: 96, deActiveSize: 101, speed: 2.5f, speedFinal: 5f);
-			if (uiSpriteModifierCard2 != null) uiSpriteModifierCard2.Deactivate(activeSize: 96, deActiveSize: 101, speed: 2.5f, speedFinal: 5f);
-			if (uiSpriteModifierCard3 != null) uiSpriteModifierCard3.Deactivate(activeSize: 96, deActiveSize: 101, speed: 2.5f, speedFinal: 5f);
-			if (uiSpriteModifierCard4 != null) uiSpriteModifierCard4.Deactivate(activeSize: 96, deActiveSize: 101, speed: 2.5f, speedFinal: 5f);
-			if (uiSpriteModifierCard5 != null) uiSpriteModifierCard5.Deactivate(activeSize: 96, deActiveSize: 101, speed: 2.5f, speedFinal: 5f);
-			if (uiSpriteModifierCard6 != null) uiSpriteModifierCard6.Deactivate(activeSize: 96, deActiveSize: 101, speed: 2.5f, speedFinal: 5f);
+			if (uiSpriteModifierCard1 != null) uiSpriteModifierCard1.Deactivate(96, 101, 2.5f, 5f);
+			if (uiSpriteModifierCard2 != null) uiSpriteModifierCard2.Deactivate(96, 101, 2.5f, 5f);
+			if (uiSpriteModifierCard3 != null) uiSpriteModifierCard3.Deactivate(96, 101, 2.5f, 5f);
+			if (uiSpriteModifierCard4 != null) uiSpriteModifierCard4.Deactivate(96, 101, 2.5f, 5f);
+			if (uiSpriteModifierCard5 != null) uiSpriteModifierCard5.Deactivate(96, 101, 2.5f, 5f);
+			if (uiSpriteModifierCard6 != null) uiSpriteModifierCard6.Deactivate(96, 101, 2.5f, 5f);
 			
 			foreach (NguiSpellInfoController controller in nguiSpellInfoControllers)
 			{

@@ -1,5 +1,6 @@
 using UnityEngine;
 using CALRALIO.Core;
+using PoolManager = CALRALIO.Core.PoolManager;
 
 namespace CALRALIO.Ngui
 {

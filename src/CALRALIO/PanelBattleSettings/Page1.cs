@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine;
-using UnityEngine.Events;
 
 using CALRALIO.Core;
 using CALRALIO.MainScene;
 using CALRALIO.Types.SpellTypes;
-using CALRALIO.Settings.OpenableSettings;
+using static CALRALIO.Settings.OpenableSettings;
 
 namespace CALRALIO.PanelBattleSettings {
 

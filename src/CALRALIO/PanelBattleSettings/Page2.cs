@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 
 using CALRALIO.Types.SpellTypes;
-using CALRALIO.Settings.OpenableSettings;
+using static CALRALIO.Settings.OpenableSettings;
 using CALRALIO.Core;
 using CALRALIO.MainScene;
 

@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
-using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
 using CALRALIO;
 using CALRALIO.Core;
-using CALRALIO.Settings.OpenableSettings;
+using static CALRALIO.Settings.OpenableSettings;
 using CALRALIO.MainScene;
 
 namespace CALRALIO.PanelBattleSettings

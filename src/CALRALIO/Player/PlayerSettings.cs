@@ -1,5 +1,4 @@
 using UnityEngine;
-using CALRALIO.Types.HumanoidTypes;
 
 namespace CALRALIO.Player
 {	

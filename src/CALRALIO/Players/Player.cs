@@ -3,8 +3,6 @@ using UnityEngine;
 using CALRALIO.Core;
 using CALRALIO.MainMenuScene;
 using CALRALIO.Humanoid;
-using CALRALIO.Matchmaking;
-using CALRALIO.Network;
 using CALRALIO.Ngui;
 using CALRALIO.Types;
 using CALRALIO.Types.SpellTypes;
@@ -98,7 +96,7 @@ namespace CALRALIO.Players
 			}
 
 			if (script.GetSpellType () == SpellType.MASS_HEAL) {
-				ObjectReferences.spellsManager.CreateeMassHeal (humanoidController.GetTeam ());
+				ObjectReferences.spellsManager.CreateeMassHeal (humanoidController.GetTeam (), false);
 
 				// Music:
 				GameEngineBase.GetInstance ().GetManager<ManagerMusic> ().PlayAudioClip (humanoidController.GetGameObject (), ManagerMusicSettings.MusicType.Spell_Mass_Heal, false, 0.45f);
@@ -212,7 +210,7 @@ namespace CALRALIO.Players
 					Vector3 sourcePosition = targetPosition.ModifyAddValues (0, 5, 0);
 
 					// Launch bullet:
-					ObjectReferences.bulletsManager.CreateFallBullet (humanoidController, humanoidController.GetTeam (), spellBulletType, sourcePosition, targetPosition, (targetPosition - sourcePosition).normalized);
+					ObjectReferences.bulletsManager.CreateFallBullet (humanoidController, humanoidController.GetTeam (), spellBulletType, sourcePosition, targetPosition, (targetPosition - sourcePosition).normalized, 1f);
 				}
 			}
 			else if (spellType == SpellType.FORCE_MASS_PUSH) {
@@ -228,7 +226,7 @@ namespace CALRALIO.Players
 				Vector3 worldPoint; 
 				if (CALRALIO_Helper.CameraGetWorldPoint (out worldPoint, screenPoint, 8, 50) == true) {
 					spellIsCreate = true;
-					ObjectReferences.spellsManager.CreateeMassPull (worldPoint, humanoidController.GetTeam ());
+					ObjectReferences.spellsManager.CreateeMassPull (worldPoint, humanoidController.GetTeam (), false);
 				}
 			}
 			else if (spellType == SpellType.LIGHTNING_ELECTRIC) {

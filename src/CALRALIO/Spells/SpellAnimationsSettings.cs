@@ -4,6 +4,7 @@ using UnityEngine;
 
 using CALRALIO.Core;
 using CALRALIO.Types;
+using SpellAnimationTypes = CALRALIO.Types.SpellAnimationTypes;
 
 namespace CALRALIO.Spells
 {

@@ -6,7 +6,6 @@ using CALRALIO.Humanoid;
 using CALRALIO.Types.GameObjectTypes;
 using CALRALIO.Types.SpellAnimationTypes;
 using CALRALIO.Types.SpellTypes;
-using CALRALIO.Types.WeaponTypes;
 using UnityEngine;
 using Quaternion = UnityEngine.Quaternion;
 using Random = UnityEngine.Random;

@@ -3,12 +3,10 @@ using CALRALIO.Players.AiMonitors;
 using CALRALIO.Core;
 using CALRALIO.Humanoid;
 using CALRALIO.Bot;
-using CALRALIO.Interface;
-using CALRALIO.ModeManager.types;
 
 using UnityEngine;
-using CALRALIO.Types.WeaponTypes;
 using CALRALIO.Types;
+using ModifierTypes = CALRALIO.Types.ModifierTypes;
 
 namespace CALRALIO.Players.AiMonitors {
 	/// <summary>

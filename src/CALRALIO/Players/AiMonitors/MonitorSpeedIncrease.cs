@@ -2,11 +2,10 @@ using System.Collections.Generic;
 using CALRALIO.Players.AiMonitors;
 using CALRALIO.Core;
 using CALRALIO.Humanoid;
-using CALRALIO.ModeManager.types;
 
 using UnityEngine;
-using CALRALIO.Types.WeaponTypes;
 using CALRALIO.Types;
+using ModifierTypes = CALRALIO.Types.ModifierTypes;
 
 namespace CALRALIO.Players.AiMonitors {
 	/// <summary>

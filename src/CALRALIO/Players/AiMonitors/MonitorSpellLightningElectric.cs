@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using CALRALIO.Players.AiMonitors;
 
-using CALRALIO.ModeManager.types;
 using CALRALIO.Core;
-using CALRALIO.Js;
 using CALRALIO.Humanoid;
 
 namespace CALRALIO.Players.AiMonitors {

@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 using CALRALIO.Players.AiMonitors;
-using CALRALIO.ModeManager.types;
 using CALRALIO.Core;
-using CALRALIO.Js;
 using CALRALIO.Humanoid;
-using CALRALIO.Interface;
-using CALRALIO.Types.WeaponTypes;
 
 
 namespace CALRALIO.Players.AiMonitors {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using CALRALIO.Players.AiMonitors;
 using CALRALIO.Humanoid;
 using CALRALIO.Core;
-using CALRALIO.ModeManager.types;
 
 namespace CALRALIO.Players.AiMonitors {
 	/// <summary>

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using CALRALIO.Players.AiMonitors;
 using CALRALIO.Humanoid;
 using CALRALIO.Core;
-using CALRALIO.ModeManager.types;
 using CALRALIO.Types;
+using ModifierTypes = CALRALIO.Types.ModifierTypes;
 
 namespace CALRALIO.Players.AiMonitors {
 	/// <summary>

@@ -84,6 +84,7 @@ namespace UnityEngine
 			Time.Reset();
 			PlayerPrefs.Reset();
 			Application.Reset();
+			Random.Reset();
 		}
 
 		/// <summary>A GameObject outside the scene (an asset), to be copied into the scene with Object.Instantiate.</summary>

@@ -3,7 +3,13 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		static readonly System.Random generator = new System.Random();
+		static System.Random generator = new System.Random();
+
+		// EngineLoop.Reset starts the same sequence again, so a test replays the same game.
+		internal static void Reset()
+		{
+			generator = new System.Random(1);
+		}
 
 		/// <summary>An int in [min, max): max is excluded; min when min equals max.</summary>
 		public static int Range(int min, int max)

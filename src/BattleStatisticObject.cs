@@ -31,11 +31,11 @@ public class BattleStatisticObject
 
 		public float allyHealTotal;
 		public float allyHealByFallBullet;
-		public float oppositeHealTotal;
-		public float oppositeHealByFallBullet;
+		internal float oppositeHealTotal;
+		internal float oppositeHealByFallBullet;
 
-		public float allyDamageTotal;
-		public float allyDamageByFallBullet;
+		internal float allyDamageTotal;
+		internal float allyDamageByFallBullet;
 		public float oppositeDamageTotal;
 		public float oppositeDamageByFallBullet;
 
@@ -43,15 +43,15 @@ public class BattleStatisticObject
 		/// Fall bullet impacts, and those whose net effect (enemies hurt or allies healed, minus
 		/// the reverse) was positive.
 		/// </summary>
-		public int fallBulletShots;
-		public int fallBulletGoodShots;
+		internal int fallBulletShots;
+		internal int fallBulletGoodShots;
 
 		/// <summary>
 		/// Good: a harmful modifier taken off an ally or a helpful one off an opponent; bad: the
 		/// reverse.
 		/// </summary>
-		public int removedModifiersGood;
-		public int removedModifiersBad;
+		internal int removedModifiersGood;
+		internal int removedModifiersBad;
 
 		internal int killSeries;
 		internal CALRALIO_Timer killSeriesTimer;

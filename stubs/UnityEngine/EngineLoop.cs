@@ -65,7 +65,7 @@ namespace UnityEngine
 			for(int i = 0; i < count; i++) Frame(deltaTime);
 		}
 
-		/// <summary>Empties the scene and the prefabs (no messages), and resets Time, PlayerPrefs and the scene name.</summary>
+		/// <summary>Empties the scene and the prefabs (no messages), and resets Time, PlayerPrefs, the scene name and the random sequence.</summary>
 		public static void Reset()
 		{
 			foreach(GameObject g in objects)

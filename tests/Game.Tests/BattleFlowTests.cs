@@ -88,8 +88,7 @@ public class BattleFlowTests
 		Achievement[] winner = { Achievement.P_ButtleWinLvl1, Achievement.T_FirstBlood, Achievement.T_Assasin, Achievement.T_ButtleWinIncredible };
 		Assert.Equal(winner, Saved(-1));
 		Assert.Equal(winner, Saved(1));
-		// The loser's set gets the participation medal first (its own kills depend on the bots' random play).
-		Assert.Equal(Achievement.P_ButtleParticipateLvl2, Saved(2)[0]);
+		Assert.Equal(new[] { Achievement.P_ButtleParticipateLvl2 }, Saved(2));
 		Assert.Equal("main", PlayerPrefs.GetString("BATTLE_FIELD.prevBattleWinner"));
 		Assert.Equal(1, PlayerPrefs.GetInt("COMMON.battlesPlayedCount"));
 		BattleScene.Run(3);

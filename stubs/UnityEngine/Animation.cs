@@ -14,7 +14,6 @@ namespace UnityEngine
 
 		internal AnimatorStateInfo(int nameHash, int tagHash) { this.nameHash = nameHash; this.tagHash = tagHash; }
 
-		public int shortNameHash { get { return nameHash; } }
 		public bool IsName(string name) { return Animator.StringToHash(name) == nameHash; }
 		public bool IsTag(string tag) { return Animator.StringToHash(tag) == tagHash; }
 	}
@@ -45,22 +44,12 @@ namespace UnityEngine
 		}
 
 		public void SetFloat(int id, float value) { floats[id] = value; }
-		public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
 		public float GetFloat(int id) { float v; return floats.TryGetValue(id, out v) ? v : 0f; }
-		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
 		public void SetBool(int id, bool value) { bools[id] = value; }
-		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-		public bool GetBool(int id) { bool v; return bools.TryGetValue(id, out v) && v; }
-		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
 		public void SetInteger(int id, int value) { ints[id] = value; }
-		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
-		public int GetInteger(int id) { int v; return ints.TryGetValue(id, out v) ? v : 0; }
-		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
 		public void SetTrigger(int id) { bools[id] = true; }
-		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) { states[layer < 0 ? 0 : layer] = stateNameHash; }
-		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(StringToHash(stateName), layer, normalizedTime); }
 
 		// No controller: the state has no tag.
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

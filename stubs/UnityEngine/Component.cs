@@ -11,7 +11,6 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.tr; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 
 		// UI components override this to give their GameObject a RectTransform, as Unity's RequireComponent does.
 		internal virtual bool usesRectTransform { get { return false; } }

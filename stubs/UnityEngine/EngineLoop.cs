@@ -1,6 +1,6 @@
 // Stand-in for the Unity player loop (no Unity API: the host and tests drive it). Messages are found by reflection
 // (private too) and only sent to MonoBehaviours on active scene objects: Awake and OnEnable as they come alive, Start
-// before the first update, then per frame FixedUpdate, Update, coroutines, LateUpdate, end-of-frame coroutines,
+// before the first update, then per frame FixedUpdate, Update, coroutines, LateUpdate,
 // deferred Destroy (OnDisable, OnDestroy) and the scene load. Exceptions thrown by the game propagate.
 using System;
 using System.Collections;
@@ -43,9 +43,8 @@ namespace UnityEngine
 			}
 			Broadcast("FixedUpdate");
 			Broadcast("Update");
-			StepRoutines(false);
+			StepRoutines();
 			Broadcast("LateUpdate");
-			StepRoutines(true);
 			for(List<KeyValuePair<Object, float>> due; (due = destroyQueue.FindAll(d => d.Value <= Time.time)).Count > 0;)
 			{
 				destroyQueue.RemoveAll(d => d.Value <= Time.time);
@@ -137,11 +136,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		static void Run(Component c, MethodInfo m, object[] args)
-		{
-			object result = m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null);
-			if(result is IEnumerator routine && c is MonoBehaviour b) b.StartCoroutine(routine);
-		}
+		static void Run(Component c, MethodInfo m, object[] args) { m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null); }
 
 		// A parameterless message method, looked up once per type, most derived first.
 		static void Call(MonoBehaviour b, string message)
@@ -217,7 +212,7 @@ namespace UnityEngine
 				return null;
 			}
 			owner.routines.RemoveAll(r => r.done);
-			var co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+			var co = new Coroutine { routine = routine, methodName = methodName };
 			owner.routines.Add(co);
 			routines.Add(co);
 			Step(co);
@@ -230,24 +225,14 @@ namespace UnityEngine
 			bool more;
 			try { more = co.routine.MoveNext(); }
 			catch { co.done = true; throw; }
-			if(!more)
-			{
-				co.done = true;
-				return;
-			}
-			co.wait = co.routine.Current;
-			if(co.wait is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
+			if(!more) co.done = true;
 		}
 
-		static void StepRoutines(bool endOfFrame)
+		static void StepRoutines()
 		{
 			foreach(Coroutine co in routines.ToArray())
 			{
-				object w = co.wait;
-				if(co.done || endOfFrame != w is WaitForEndOfFrame) continue;
-				if(!endOfFrame && (co.lastFrame == Time.frameCount || (w is WaitForSeconds && Time.time < co.resumeAt - 1e-5f)
-					|| (w is Coroutine inner && !inner.done) || (w is AsyncOperation op && !op.isDone))) continue;
-				Step(co);
+				if(!co.done && co.lastFrame != Time.frameCount) Step(co);
 			}
 			routines.RemoveAll(co => co.done);
 		}

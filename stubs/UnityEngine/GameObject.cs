@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GameObject (Unity 5.4 API): name, tag, layer, active state, components (the first is
+// Stand-in for UnityEngine.GameObject (Unity 5.4 API): name, layer, active state, components (the first is
 // always its Transform, or a RectTransform once one is added or a UI component needs it) and component lookup.
 // A new GameObject is a scene object; EngineLoop.NewPrefab makes an asset whose components get no messages.
 using System;
@@ -12,7 +12,6 @@ namespace UnityEngine
 		internal Transform tr;
 		internal bool active = true, asset, dying;
 
-		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
 
 		public GameObject() : this("New Game Object") { }

@@ -29,18 +29,9 @@ namespace UnityEngine
 		public override int GetHashCode() { return RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		public static Object Instantiate(Object original) { return Clone(original, null, true, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, true, position, rotation); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Clone(original, parent, true, position, rotation); }
-		public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, null, null); }
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent, instantiateInWorldSpace, null, null); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null, null); }
-		public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object { return (T)Clone(original, parent, instantiateInWorldSpace, null, null); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object { return (T)Clone(original, parent, true, position, rotation); }
+		public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object { return (T)Clone(original, parent, instantiateInWorldSpace); }
 
 		public static void Destroy(Object obj, float t = 0f) { EngineLoop.DestroyLater(obj, t); }
-		public static void DestroyImmediate(Object obj) { EngineLoop.DestroyNow(obj); }
 
 		public static Object FindObjectOfType(Type type) { List<Object> found = EngineLoop.FindAll(type); return found.Count > 0 ? found[0] : null; }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -48,7 +39,7 @@ namespace UnityEngine
 
 		// The clone's root is made detached with the source's local values, placed, then parented; its components
 		// get Awake/OnEnable only after all serialized fields are copied.
-		static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+		static Object Clone(Object original, Transform parent, bool worldSpace)
 		{
 			if(IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -66,8 +57,8 @@ namespace UnityEngine
 			Transform t = root.transform;
 			if(worldSpace)
 			{
-				t.localPosition = position ?? source.transform.position;
-				t.localRotation = rotation ?? source.transform.rotation;
+				t.localPosition = source.transform.position;
+				t.localRotation = source.transform.rotation;
 			}
 			if(parent != null) t.SetParentNoSync(parent, worldSpace);
 			EngineLoop.Sync(root);
@@ -79,7 +70,6 @@ namespace UnityEngine
 			var g = new GameObject(source.name);
 			if(source.transform is RectTransform) g.UseRectTransform();
 			g.active = source.active;
-			g.tag = source.tag;
 			g.layer = source.layer;
 			g.transform.CopyLocal(source.transform);
 			map[source] = g;

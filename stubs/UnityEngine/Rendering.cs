@@ -44,21 +44,18 @@ namespace UnityEngine
 		public void Stop() { playing = false; }
 	}
 
-	// A real pinhole (or orthographic) camera at the transform, looking along its forward, on a fixed 1280x720 screen.
+	// A real pinhole camera at the transform, looking along its forward, with a 60 degree view on a fixed 1280x720 screen.
 	public sealed class Camera : Behaviour
 	{
 		internal const float screenWidth = 1280f, screenHeight = 720f;
-		public float fieldOfView = 60f;
-		public bool orthographic;
-		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
 
 		public float aspect { get { return screenWidth / screenHeight; } }
 
-		// Half the view's height and width at distance 1 (perspective) or in world units (orthographic).
+		// Half the view's height and width at distance 1.
 		private Vector2 HalfSize()
 		{
-			float h = orthographic ? orthographicSize : (float)System.Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
+			float h = (float)System.Math.Tan(60f * Mathf.Deg2Rad / 2f);
 			return new Vector2(h * aspect, h);
 		}
 
@@ -66,15 +63,13 @@ namespace UnityEngine
 		{
 			Vector3 local = transform.InverseTransformDirection(position - transform.position);
 			Vector2 half = HalfSize();
-			float depth = orthographic ? 1f : local.z;
-			return new Vector3((local.x / (depth * half.x) + 1f) / 2f, (local.y / (depth * half.y) + 1f) / 2f, local.z);
+			return new Vector3((local.x / (local.z * half.x) + 1f) / 2f, (local.y / (local.z * half.y) + 1f) / 2f, local.z);
 		}
 
 		public Vector3 ViewportToWorldPoint(Vector3 position)
 		{
 			Vector2 half = HalfSize();
-			float depth = orthographic ? 1f : position.z;
-			Vector3 local = new Vector3((position.x * 2f - 1f) * half.x * depth, (position.y * 2f - 1f) * half.y * depth, position.z);
+			Vector3 local = new Vector3((position.x * 2f - 1f) * half.x * position.z, (position.y * 2f - 1f) * half.y * position.z, position.z);
 			return transform.position + transform.TransformDirection(local);
 		}
 
@@ -82,7 +77,7 @@ namespace UnityEngine
 		{
 			Vector3 viewport = new Vector3(position.x / screenWidth, position.y / screenHeight, nearClipPlane);
 			Vector3 origin = ViewportToWorldPoint(viewport);
-			return new Ray(origin, orthographic ? transform.forward : origin - transform.position);
+			return new Ray(origin, origin - transform.position);
 		}
 	}
 

@@ -5,18 +5,12 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static int frameCount { get; private set; }
 		public static float timeScale { get; set; } = 1f;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 
 		internal static void Advance(float frameTime)
 		{
-			unscaledDeltaTime = frameTime;
-			unscaledTime += frameTime;
 			deltaTime = frameTime * timeScale;
 			time += deltaTime;
 			frameCount++;
@@ -24,10 +18,9 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
+			deltaTime = time = 0f;
 			frameCount = 0;
 			timeScale = 1f;
-			fixedDeltaTime = 0.02f;
 		}
 	}
 }

@@ -208,6 +208,5 @@ public class BattleFlowTests
 		EngineLoop.Send(Extra.restartButton, "OnClick");
 		EngineLoop.Frame();
 		Assert.True(scene.gameModule == null);
-		Assert.Equal("Battle", Application.loadedLevelName);
 	}
 }

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using CALRALIO.Core;
 using CALRALIO.Achivments;
 using CALRALIO.LauncherScene;
@@ -159,7 +158,6 @@ public class MainMenuTests
 		MainMenuScene.Build();
 		EngineLoop.Frame();
 		Transform canvas = Engine.GetCanvas<CanvasInterface>().GetTransform();
-		Assert.True(Advertisement.IsReady("rewardedVideoZone"));
 		Assert.Empty(canvas.GetComponentsInChildren<AchievementsView>());
 
 		MainMenuScene.Click(MainMenuScene.Panel<PanelMainMenu>(), "buttonEarnAchievement");

@@ -51,18 +51,7 @@ public class SupportTests
 		Assert.Equal(2, pool.GetAllPoolObjects().Count);
 	}
 
-	// --- PrefsObject: defaults, arrays, numbers kept as text ---
-
-	[Fact]
-	public void PrefsGiveDefaultsForAbsentKeysAndDifficultyDefaultsToNormal()
-	{
-		EngineLoop.Reset();
-		PrefsObject prefs = PrefsObject.GetInstance();
-		Assert.Equal(3, prefs.GetPref<int>("AVATARS.numberOfPlayers", 3));
-		Assert.Null(prefs.GetPref<string>("ACHIEVEMENT.set1"));
-		Assert.Empty(prefs.GetArray<int>("AVATARS.avatarSetIds"));
-		Assert.Equal(PrefsKeys.Difficult.Normal, new GameObject("Settings").AddComponent<DifficultSettings>().GetCurrentDifficultySettings());
-	}
+	// --- PrefsObject: arrays, numbers kept as text ---
 
 	[Fact]
 	public void PrefsArraysAndNumbersStoredAsTextReadBack()

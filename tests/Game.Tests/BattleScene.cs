@@ -251,7 +251,7 @@ public static class BattleScene
 		{
 			GameObject a = Child(nguiCamera.transform, anchor.Name);
 			a.AddComponent(anchor);
-			Wire(a, 0);
+			Wire(a);
 		}
 		foreach(PanelPlayerSpells spells in ui.GetComponentsInChildren<PanelPlayerSpells>(true))
 		{
@@ -394,52 +394,21 @@ public static class BattleScene
 		{
 			prefab.AddComponent(type);
 		}
-		Wire(prefab, 0);
+		Wire(prefab);
 		return prefab.transform;
 	}
 
 	static GameObject Child(Transform parent, string name)
 	{
-		GameObject child = new GameObject(name);
-		child.transform.SetParent(parent, false);
-		return child;
+		return EditorFill.Child(parent, name, false);
 	}
 
-	// As the editor's hierarchy does: each empty serialized reference of the game's and NGUI's scripts on g gets a child
-	// object named after the field, holding that component (and wired the same way); arrays start empty.
-	static void Wire(GameObject g, int depth)
+	// Fills the empty serialized references of the game's and NGUI's scripts on g (see EditorFill).
+	static void Wire(GameObject g)
 	{
 		foreach(MonoBehaviour script in g.GetComponents<MonoBehaviour>())
 		{
-			for(Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-			{
-				foreach(FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					Type type = f.FieldType;
-					if(f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(script) != null)
-					{
-						continue;
-					}
-					if(type.IsArray)
-					{
-						f.SetValue(script, Array.CreateInstance(type.GetElementType(), 0));
-					}
-					else if(type == typeof(GameObject))
-					{
-						f.SetValue(script, Child(g.transform, f.Name));
-					}
-					else if(type == typeof(Transform))
-					{
-						f.SetValue(script, Child(g.transform, f.Name).transform);
-					}
-					else if(typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && depth < 3)
-					{
-						GameObject child = Child(g.transform, f.Name);
-						f.SetValue(script, child.AddComponent(type));
-						Wire(child, depth + 1);
-					}
-				}
-			}
+			EditorFill.Fill(script, false);
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using CALRALIO.Core;
@@ -106,31 +105,14 @@ public static class MainMenuScene
 
 	static GameObject Child(GameObject parent, string name)
 	{
-		GameObject child = new GameObject(name);
-		child.transform.SetParent(parent.transform);
-		child.AddComponent<RectTransform>();
-		return child;
+		return EditorFill.Child(parent.transform, name, true);
 	}
 
-	/// <summary>
-	/// Adds the component; for the game's own scripts it plays the editor's part: every serialized object reference
-	/// left empty gets a child object holding that type (filled the same way), and empty lists are set empty.
-	/// </summary>
+	/// <summary>Adds the component and fills what the scene leaves unset, as the editor would (see EditorFill).</summary>
 	static Component Add(GameObject g, Type type)
 	{
-		Component added = g.AddComponent(type);
-		if(type == typeof(ButtonController)) g.AddComponent<Image>(); // the button's own graphic
-		for(Type t = type; t.Assembly == typeof(PanelBase).Assembly; t = t.BaseType)
-		{
-			foreach(FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				Type ft = f.FieldType;
-				if(f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(added) != null) continue;
-				if(ft.IsArray) f.SetValue(added, Array.CreateInstance(ft.GetElementType(), 0));
-				else if(ft == typeof(GameObject)) f.SetValue(added, Child(g, f.Name));
-				else if(typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) f.SetValue(added, Add(Child(g, f.Name), ft));
-			}
-		}
+		Component added = EditorFill.Add(g, type);
+		EditorFill.Fill(added, true);
 		return added;
 	}
 }

@@ -1,10 +1,9 @@
 // The Main (tournament) scene as the Unity editor would hold it: the MainScene.GameEngine with its settings, the
 // CanvasInterface with the panels the modules look up, the cameras, the self-registering settings MonoBehaviours, and
 // plain prefab objects built from the game's own components. References the code only passes around are filled with
-// plain child objects of the field's type (see Fill); art is the engine stand-in's placeholder assets.
+// plain child objects of the field's type (see EditorFill); art is the engine stand-in's placeholder assets.
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -164,10 +163,7 @@ public static class TournamentScene
 
 	static Transform Child(Transform parent, string name)
 	{
-		GameObject child = new GameObject(name);
-		child.AddComponent<RectTransform>();
-		child.transform.SetParent(parent, false);
-		return child.transform;
+		return EditorFill.Child(parent, name, true).transform;
 	}
 
 	static T Panel<T>(Transform canvas) where T : Component
@@ -228,38 +224,8 @@ public static class TournamentScene
 		return prefab.transform;
 	}
 
-	// Sets each serialized reference still unset as the editor would have it: a child object named after the field
-	// holding a component of the field's type, itself filled the same way; arrays left unset are empty.
-	static void Fill(Component component, int depth = 0)
+	static void Fill(Component component)
 	{
-		for(Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
-		{
-			foreach(FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				Type fieldType = field.FieldType;
-				if(field.IsInitOnly || !(field.IsPublic || field.IsDefined(typeof(SerializeField))) || field.GetValue(component) != null)
-				{
-					continue;
-				}
-				if(fieldType.IsArray)
-				{
-					field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
-				}
-				else if(fieldType == typeof(GameObject))
-				{
-					field.SetValue(component, Child(component.transform, field.Name).gameObject);
-				}
-				else if(typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract && depth < 5)
-				{
-					Transform child = Child(component.transform, field.Name);
-					Component value = typeof(Transform).IsAssignableFrom(fieldType) ? child : child.gameObject.AddComponent(fieldType);
-					field.SetValue(component, value);
-					if(value is MonoBehaviour)
-					{
-						Fill(value, depth + 1);
-					}
-				}
-			}
-		}
+		EditorFill.Fill(component, true);
 	}
 }

@@ -63,15 +63,14 @@ namespace CALRALIO.Bullets.Settings
     }
 
     /// <summary>
-    /// A main (aimed) shot. The trajectory delay is the time between its course corrections.
+    /// What every shot kind has: its speed, the damage (or heal) it does and how long it lasts.
     /// </summary>
     [System.Serializable]
-    public class BulletSettings
+    public abstract class BulletSettingsBase
     {
         public float moveSpeed;
         public int damage;
         public float lifeTime;
-        public float changeTrajectoryDelay;
 
         public float GetMoveSpeed()
         {
@@ -87,6 +86,15 @@ namespace CALRALIO.Bullets.Settings
         {
             return lifeTime;
         }
+    }
+
+    /// <summary>
+    /// A main (aimed) shot. The trajectory delay is the time between its course corrections.
+    /// </summary>
+    [System.Serializable]
+    public class BulletSettings : BulletSettingsBase
+    {
+        public float changeTrajectoryDelay;
 
         public float GetChangeTrajectoryDelay()
         {
@@ -99,27 +107,9 @@ namespace CALRALIO.Bullets.Settings
     /// 25 covers 5 units.
     /// </summary>
     [System.Serializable]
-    public class FallBulletSettings
+    public class FallBulletSettings : BulletSettingsBase
     {
-        public float moveSpeed;
-        public int damage;
-        public float lifeTime;
         public int sqrRadius;
-
-        public float GetMoveSpeed()
-        {
-            return moveSpeed;
-        }
-
-        public int GetDamage()
-        {
-            return damage;
-        }
-
-        public float GetLifeTime()
-        {
-            return lifeTime;
-        }
 
         public int GetSqrRadius()
         {

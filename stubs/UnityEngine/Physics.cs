@@ -77,16 +77,13 @@ namespace UnityEngine
 
 		public static int NameToLayer(string layerName)
 		{
-			lock (layers)
+			int layer;
+			if (!layers.TryGetValue(layerName, out layer))
 			{
-				int layer;
-				if (!layers.TryGetValue(layerName, out layer))
-				{
-					if (nextUserLayer > 31) return -1;
-					layers[layerName] = layer = nextUserLayer++;
-				}
-				return layer;
+				if (nextUserLayer > 31) return -1;
+				layers[layerName] = layer = nextUserLayer++;
 			}
+			return layer;
 		}
 	}
 }

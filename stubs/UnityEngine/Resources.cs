@@ -11,31 +11,25 @@ namespace UnityEngine
 
 		public static T Load<T>(string path) where T : Object
 		{
-			lock (loaded)
+			string key = typeof(T).FullName + ":" + path;
+			Object asset;
+			if (!loaded.TryGetValue(key, out asset))
 			{
-				string key = typeof(T).FullName + ":" + path;
-				Object asset;
-				if (!loaded.TryGetValue(key, out asset))
-				{
-					asset = (Object)Activator.CreateInstance(typeof(T), true);
-					asset.name = path.Substring(path.LastIndexOf('/') + 1);
-					loaded[key] = asset;
-				}
-				return (T)asset;
+				asset = (Object)Activator.CreateInstance(typeof(T), true);
+				asset.name = path.Substring(path.LastIndexOf('/') + 1);
+				loaded[key] = asset;
 			}
+			return (T)asset;
 		}
 
 		public static void UnloadAsset(Object assetToUnload)
 		{
-			lock (loaded)
+			foreach (KeyValuePair<string, Object> pair in loaded)
 			{
-				foreach (KeyValuePair<string, Object> pair in loaded)
+				if (ReferenceEquals(pair.Value, assetToUnload))
 				{
-					if (ReferenceEquals(pair.Value, assetToUnload))
-					{
-						loaded.Remove(pair.Key);
-						break;
-					}
+					loaded.Remove(pair.Key);
+					break;
 				}
 			}
 		}

@@ -189,12 +189,12 @@ namespace CALRALIO
 
 
             /// <summary>
-            /// Sorts avatars by card count, highest first. It never returns 0, even for equal
-            /// counts or the same object.
+            /// Sorts avatars by card count, highest first. It returns 0 for equal counts or the
+            /// same object.
             /// </summary>
             public int CompareTo(AvatarStatisticsController other)
             {
-                return GetCardsCount() > other.GetCardsCount() ? -1 : 1;
+                return other.GetCardsCount().CompareTo(GetCardsCount());
             }
         
 

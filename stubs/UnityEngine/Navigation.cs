@@ -41,6 +41,7 @@ namespace UnityEngine
 		public bool SetDestination(Vector3 target) { this.target = target; hasTarget = true; return true; }
 		public void ResetPath() { hasTarget = false; }
 		public void Stop() { velocity = Vector3.zero; }
+		public void Resume() { }
 		public bool Warp(Vector3 newPosition) { transform.position = newPosition; hasTarget = false; return true; }
 
 		public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)

@@ -32,9 +32,11 @@ namespace CALRALIO.Bot.AiTasks {
             // 4.5, stop between.
             if (controllerPosition.IfCloserToTargetThan(targetPosition, keepDistance - keepDistanceAccuracy)) {
                 // Step one unit straight away from the target.
+                agent.Resume();
                 agent.SetDestination(controllerPosition +  -distanceVector.normalized);
             }
             else if (controllerPosition.IfFartherToTargetThan(targetPosition, keepDistance + keepDistanceAccuracy)) {
+                agent.Resume();
                 agent.SetDestination(controllerPosition + distanceVector.normalized);
             }
             else {

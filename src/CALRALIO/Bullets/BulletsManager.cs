@@ -400,6 +400,8 @@ namespace CALRALIO.Bullets
             {
                 case BulletTypes.BulletType.FIRE_BULLET:
                     mainBullet = mainBulletFirePoolContainer.GetObject();
+                    mainBullet.OnMoveVectorChangeAction -= ListenerMainBulletMoveVectorChangeAction;
+                    mainBullet.OnMoveVectorChangeAction += ListenerMainBulletMoveVectorChangeAction;
                     break;
                 case BulletTypes.BulletType.ICE_BULLET:
                     mainBullet = mainBulletIcePoolContainer.GetObject();

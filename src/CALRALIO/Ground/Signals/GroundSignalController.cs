@@ -67,6 +67,8 @@ namespace CALRALIO.Ground.Signals {
 
 			isZoneRangeOut = false;
 
+			isZoneRangeOutTooFar = false;
+
 			GetGameObject().SetActive(true);
 
 			GetTransform().localPosition = position;
@@ -157,8 +159,8 @@ namespace CALRALIO.Ground.Signals {
 		}
 
 		/// <summary>
-		/// Sets the out-of-range flags only; they are cleared again in Activate for isZoneRangeOut,
-		/// but isZoneRangeOutTooFar is never reset by the shown code.
+		/// Sets the out-of-range flags only; they are cleared again in Activate for isZoneRangeOut
+		/// and isZoneRangeOutTooFar.
 		/// </summary>
 		private void CheckBordersCollision() {
 			

@@ -149,9 +149,8 @@ namespace CALRALIO
 
 			public void UseSpell(SpellType spellType)
 			{
-				// selectedSpell is set before any check, so a refused cast still changes what the
-				// next shot event fires.
-				selectedSpell = spellType;
+				// selectedSpell is set only when a cast is accepted, so the next shot event fires
+				// the spell that was paid for.
 				switch(spellType)
 				{
 				case SpellType.FORCE_PUSH:
@@ -160,6 +159,7 @@ namespace CALRALIO
 						// For every spell, the delay starts and one charge is spent before the
 						// animation plays. Force push applies at once; other spells apply later,
 						// on the shot event.
+						selectedSpell = spellType;
 						shotTimer.Wait(shotDelay);
 						RemoveSpellFromContainer (selectedSpell);
 						ActivateShotAnimationInherit(spellType);
@@ -172,6 +172,7 @@ namespace CALRALIO
 				case SpellType.HEAL_WIND:
 					if (IfCanShot (spellType) ) 
 					{
+						selectedSpell = spellType;
 						shotTimer.Wait(shotDelay);
 						RemoveSpellFromContainer (selectedSpell);
 						ActivateShotAnimationInherit(spellType);
@@ -184,10 +185,10 @@ namespace CALRALIO
 			{
 				// Needs a ready timer and a charge. Force push needs no target, heal wind needs an
 				// ally target, and the bullet spells need an enemy target.
-				if (!shotTimer.IfReady() || !IfHasBullet (selectedSpell)) {
+				if (!shotTimer.IfReady() || !IfHasBullet (spellType)) {
 					return false;
 				}
-				if(selectedSpell == SpellType.FORCE_PUSH)
+				if(spellType == SpellType.FORCE_PUSH)
 				{
 					return true;
 				}

@@ -11,6 +11,7 @@ using CALRALIO.Ngui;
 using CALRALIO.Types.BulletTypes;
 using CALRALIO.Types.GameObjectTypes;
 using CALRALIO.Types.ModifierTypes;
+using CALRALIO.Types.SpellTypes;
 using Xunit;
 
 public class BattleTests
@@ -134,6 +135,28 @@ public class BattleTests
 		Assert.Empty(Fighters(2));
 		Assert.Equal(0, scene.gameModule.DeathMatchCreditsLeftCount(2));
 		Assert.Equal(points, new[] { signs.GetTotalSingsCount(1), signs.GetTotalSingsCount(2) });
+	}
+
+	[Fact]
+	public void ACastRefusedDuringTheCastAnimationLeavesTheSpellItFires()
+	{
+		EngineLoop.Reset();
+		BattleScene.Build();
+		Assert.True(BattleScene.RunUntilLaunched());
+		HumanoidController enemy = FirstEnemy(1000);
+		HumanoidWeapon weapon = enemy.GetHumanoidWeapon();
+		for(int i = 0; i < 1000 && !(enemy.IfHasTarget() && EngineLoop.GetField<CALRALIO_Timer>(weapon, "shotTimer").IfReady()); i++)
+		{
+			EngineLoop.Frame();
+		}
+		weapon.AddSpellToContainer(SpellType.FIRE_BULLET, 1).AddSpellToContainer(SpellType.ICE_BULLET, 1);
+
+		// The fire cast is paid and its animation starts; an ice cast before the shot is refused, so the shot is fire.
+		weapon.UseSpell(SpellType.FIRE_BULLET);
+		weapon.UseSpell(SpellType.ICE_BULLET);
+		weapon.ListenerAnimationShotEvent();
+		Assert.Equal(BulletType.FIRE_BULLET, ObjectReferences.bulletsManagerSettings.GetBulletControllers().Last().GetBulletType());
+		Assert.True(weapon.IfHasBullet(SpellType.ICE_BULLET));
 	}
 
 	[Fact]

@@ -15,6 +15,7 @@ namespace UnityEngine
 		public bool loop;
 		public bool playOnAwake = true;
 		public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
+		public float spatialBlend;
 		public float spread;
 		public float time;
 		[SerializeField] private float _volume = 1f;

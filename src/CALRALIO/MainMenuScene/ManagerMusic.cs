@@ -178,6 +178,7 @@ namespace CALRALIO.MainMenuScene {
 			audioSource.clip = audioClip;
 			audioSource.loop = loop;
 			audioSource.rolloffMode = AudioRolloffMode.Linear;
+			audioSource.spatialBlend = 1.0f;
 			audioSource.volume = volume;
 			audioSource.spread = 360.0f;
 			audioSource.Play();

@@ -90,7 +90,9 @@ namespace CALRALIO.MainScene
         protected override void DisableInherit(GameEngineToken token) {
             // moduleSelectTeam is set only on the selection path; on the direct path it is null
             // here.
-            this.moduleSelectTeam.Disable(this.GetGameEngineToken());
+            if (this.moduleSelectTeam != null) {
+                this.moduleSelectTeam.Disable(this.GetGameEngineToken());
+            }
         }
 
         protected override void OnApplicationFocusInherit(bool focusStatus) {

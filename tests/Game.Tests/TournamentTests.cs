@@ -167,6 +167,23 @@ public class TournamentTests
 	}
 
 	[Fact]
+	public void APointThatNoBridgeReachesHasNoPathToIt()
+	{
+		EngineLoop.Reset();
+		SceneLoaderObject.GetInstance().LoadTurnamentScene(false);
+		SaveTournament(new[] { 1, 6, 9 }, new[] { Cards(1), Cards(1), Cards(1) }, 12);
+		int[][] bridges = Bridges.Select(bridge => bridge[1] == 14 ? new[] { 12, 7 } : bridge).ToArray();
+		Prefs.SetArray("MAP_MANAGER.bridgesBasePoints", bridges.Select(b => b[0]).ToArray());
+		Prefs.SetArray("MAP_MANAGER.bridgesSecondPoints", bridges.Select(b => b[1]).ToArray());
+		GameEngine engine = Build();
+		EngineLoop.Frame();
+		MapManager map = engine.GetManager<MapManager>();
+
+		Assert.Equal(12, map.GetPathToPoint(Point(engine, 1), Point(engine, 12)).GetLastPoint().GetId());
+		Assert.Null(map.GetPathToPoint(Point(engine, 1), Point(engine, 14)));
+	}
+
+	[Fact]
 	public void J6_MeetingTheMainPlayerShowsThePreBattleStatsAndTheBattleResultDecidesTheMeeting()
 	{
 		EngineLoop.Reset();

@@ -52,6 +52,8 @@ namespace CALRALIO.MainScene
             // uses its own endpoints.
             bridgeReplacer = null;
             List<PathHistory> paths = FindPathToTarget(fromPoint, false, stepsCount);
+            if (paths == null)
+                return new List<PathHistory>();
             return paths.Where(path => path.IfPathReached()).ToList();
         }
         /// <summary>
@@ -108,8 +110,8 @@ namespace CALRALIO.MainScene
 
                 bool pathReached = false;
                 // The search counts as completed only when every path is either reached or
-                // dead-ended. The loop breaks at the first open path, which also stops bestPath
-                // from being updated past it.
+                // dead-ended. The loop scans every path, so a reached path is found wherever it
+                // lies in the list.
                 bool pathCompleted = true;
                 PathHistory bestPath = null;
                 foreach (PathHistory path in startPath)
@@ -122,7 +124,6 @@ namespace CALRALIO.MainScene
                     else if (!path.IfPathCompleted())
                     {
                         pathCompleted = false;
-                        break;
                     }
                 }
 
@@ -139,9 +140,9 @@ namespace CALRALIO.MainScene
                             Debug.Log(bestPath);
                     }
                     // When several paths reach the target in the same round, the last one scanned
-                    // before any break wins.
-                    if (returnBestPath && bestPath != null)
-                        return new List<PathHistory> { bestPath };
+                    // wins.
+                    if (returnBestPath)
+                        return bestPath != null ? new List<PathHistory> { bestPath } : new List<PathHistory>();
                     return startPath;
                 }
             }

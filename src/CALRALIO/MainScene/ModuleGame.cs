@@ -959,7 +959,8 @@ namespace CALRALIO.MainScene
                     foreach (MoveToPointController cardPoint in cardPoints)
                     {
                         MapManagerAI.PathHistory path = mapManager.GetPathToPoint(avatar.GetCurrentPoint(), cardPoint);
-                        availableOptions.Add(new AvailableOptionsAvatarAi { type = AvailableOptionsAvatarAiType.CARD, path = path });
+                        if (path != null)
+                            availableOptions.Add(new AvailableOptionsAvatarAi { type = AvailableOptionsAvatarAiType.CARD, path = path });
                     }
                 }
 

@@ -61,7 +61,10 @@ namespace CALRALIO.MainScene
         public MoveTo3DUI GetMoveTo3D()
         {
             // Caches the mover and adds one if the object has none.
-            return hashMoveTo3D != null ? hashMoveTo3D : hashMoveTo3D = GetComponent<MoveTo3DUI>() ?? gameObject.AddComponent<MoveTo3DUI>();
+            if (hashMoveTo3D != null) return hashMoveTo3D;
+            hashMoveTo3D = GetComponent<MoveTo3DUI>();
+            if (hashMoveTo3D == null) hashMoveTo3D = gameObject.AddComponent<MoveTo3DUI>();
+            return hashMoveTo3D;
         }
     }
 }

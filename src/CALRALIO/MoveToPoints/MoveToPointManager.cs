@@ -34,7 +34,10 @@ namespace CALRALIO.MoveToPoints
         public MoveToPoint GetRandomMoveToPoint(string exeptMoveToPointName)
         {
             // Keeps drawing until a point passes the filter. If every point is excluded, or the
-            // list is empty, this never returns and Range with a count of zero fails to index.
+            // list is empty, null is returned.
+            if (!moveToPoints.Exists(p => p.name != exeptMoveToPointName && p.isTutorial == false && p.isDeathMatchPoint == false))
+                return null;
+
             while (true)
             {
                 var point = moveToPoints[Random.Range(0, moveToPoints.Count)];

@@ -17,7 +17,9 @@ namespace CALRALIO.Ngui
 		protected override void InitializeInherit ()
 		{
 			nextButton.OnClickAction += ListenerNextButtonClick;
-			nextButtonMoveTo3D = nextButton.GetComponent<MoveTo3D>() ?? nextButton.gameObject.AddComponent<MoveTo3D>();
+			nextButtonMoveTo3D = nextButton.GetComponent<MoveTo3D>();
+			if (nextButtonMoveTo3D == null)
+				nextButtonMoveTo3D = nextButton.gameObject.AddComponent<MoveTo3D>();
         }
 
 		public void Activate()

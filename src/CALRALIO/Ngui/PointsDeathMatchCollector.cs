@@ -35,12 +35,12 @@ namespace CALRALIO.Ngui
         }
 
         /// <summary>
-        /// The callback destroys the clone in pointsIconClone. Calling Activate again before the
-        /// first icon lands replaces it in the field, so the earlier clone stays.
+        /// The callback destroys the clone that carries the MoveTo3D which stopped, so each
+        /// flying icon is removed when it lands.
         /// </summary>
         private void ListenerMovingStop(MoveTo3D moveTo3D)
         {
-            Destroy(pointsIconClone.gameObject);
+            Destroy(moveTo3D.gameObject);
         }
 
         #region SET/GET/IF

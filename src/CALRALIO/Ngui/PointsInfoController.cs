@@ -21,13 +21,26 @@ namespace CALRALIO.Ngui
 		private GameObject hashGameObject;
 
 		/// <summary>
-		/// This subscribes in the constructor and never unsubscribes, so
-		/// ObjectReferences.cameraController must exist whenever an instance is created.
+		/// The camera move subscription is made while the component is enabled and removed
+		/// when it is disabled or destroyed.
 		/// </summary>
 		public PointsInfoController()
 		{
 			deactivateTimer = new CALRALIO_Timer();
-			ObjectReferences.cameraController.OnCameraMoveAction += ListenerCameraMoveAction;
+		}
+
+		void OnEnable()
+		{
+			if (ObjectReferences.cameraController != null) {
+				ObjectReferences.cameraController.OnCameraMoveAction += ListenerCameraMoveAction;
+			}
+		}
+
+		void OnDisable()
+		{
+			if (ObjectReferences.cameraController != null) {
+				ObjectReferences.cameraController.OnCameraMoveAction -= ListenerCameraMoveAction;
+			}
 		}
 
 		private UILabel GetUiLabel()

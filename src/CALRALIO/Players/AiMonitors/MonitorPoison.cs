@@ -102,9 +102,10 @@ namespace CALRALIO.Players.AiMonitors {
             public int CompareTo(AvailableHumanoid other){
                 if(GetPointFitness() > other.GetPointFitness()) {
                     return -1;
-                } else {
+                } else if(GetPointFitness() < other.GetPointFitness()) {
                     return 1;
                 }
+                return 0;
             }
 
         }

@@ -97,7 +97,7 @@ namespace CALRALIO.Players.AiMonitors {
 
 			public int CompareTo(AvailableHumanoid other) {
 				// The higher fitness comes first, giving a descending order.
-				return GetPointFitness() > other.GetPointFitness() ? -1 : 1;
+				return other.GetPointFitness().CompareTo(GetPointFitness());
 			}
 		}
 	}

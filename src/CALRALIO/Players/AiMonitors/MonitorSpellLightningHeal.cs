@@ -33,10 +33,10 @@ namespace CALRALIO.Players.AiMonitors {
 						}
 					}
 
-					// A healthy ally still qualifies as a target if any ally in the list is below
+					// A healthy ally still qualifies as a target if an ally close to it is below
 					// 70 percent. Because of this, a healer standing next to the wounded can be
 					// chosen instead of the wounded ally.
-					if (!needHeal) {
+					if (!needHeal && (otherHumanoidController.GetPosition() - humanoidController.GetPosition()).sqrMagnitude < 45f) {
 						needHeal = otherHumanoidController.GetHealthInPercent() < 70;
 					}
 				}

@@ -221,7 +221,7 @@ namespace CALRALIO.Spells
 			for(int i = humanoidControllersList.Count - 1; i > -1; i--)
 			{
 				HumanoidController humanoidController = humanoidControllersList[i];
-				if(humanoidController.GetTeam() == targetHumanoidController.GetTeam() && !IfBeenDamaged(humanoidController))
+				if(humanoidController.GetTeam() == targetHumanoidController.GetTeam() && !humanoidController.IfDead() && !IfBeenDamaged(humanoidController))
 				{
 					float dist = (humanoidController.GetPosition() - targetHumanoidController.GetPosition()).sqrMagnitude;
 					if(dist < 70)

@@ -314,7 +314,7 @@ public class CardsManager : MonoBehaviour
                 }
             });
         team1CardsContainerPassive.OnBuyEvent += ListenerTeam1CardsContainerPassiveBuyEvent;
-        team2CardsContainerActive = new CardsContainer(team: 1
+        team2CardsContainerActive = new CardsContainer(team: 2
             , showProperty: new CardsContainer.ShowProperty
             {
                 defaultPositionX = -75f,
@@ -322,7 +322,7 @@ public class CardsManager : MonoBehaviour
                 canBuyCount = team1Rooms
             }, spellProperties: team2SpellProperties);
         team2CardsContainerActive.OnBuyEvent += ListenerTeam2CardsContainerActiveBuyEvent;
-        team2CardsContainerPassive = new CardsContainer(1
+        team2CardsContainerPassive = new CardsContainer(2
             , new CardsContainer.ShowProperty
             {
                 defaultPositionX = -46f,

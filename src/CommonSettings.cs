@@ -191,8 +191,8 @@ public class CommonSettings : MonoBehaviour {
 	public int GetSecondLeftForRewardAdvShow()
 	{
 		double now = CALRALIO_Helper.GetCurrentTimeInS();
-		// This value is stored as a double but read back as int.
-		double value = PrefsObject.GetInstance().GetPref<int>(PrefsKeys.GetKey(PrefsKeys.ClassType.MAIN_MENU_COMMON, "SecondLeftForRewardAdvShow"), 0);
+		// This value is stored and read back as a double.
+		double value = PrefsObject.GetInstance().GetPref<double>(PrefsKeys.GetKey(PrefsKeys.ClassType.MAIN_MENU_COMMON, "SecondLeftForRewardAdvShow"), 0);
 		// With nothing saved this is minus the current time, a large negative value, so the ad
 		// counts as ready.
 		return Convert.ToInt32(value - now);
@@ -208,7 +208,7 @@ public class CommonSettings : MonoBehaviour {
 	public int GetSecondLeftForAdvShow()
 	{
 		double now = CALRALIO_Helper.GetCurrentTimeInS();
-		double value = PrefsObject.GetInstance().GetPref<int>(PrefsKeys.GetKey(PrefsKeys.ClassType.MAIN_MENU_COMMON, "SecondLeftForAdvShow"), 0);
+		double value = PrefsObject.GetInstance().GetPref<double>(PrefsKeys.GetKey(PrefsKeys.ClassType.MAIN_MENU_COMMON, "SecondLeftForAdvShow"), 0);
 		return Convert.ToInt32(value - now);
 	}
 

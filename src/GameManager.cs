@@ -112,7 +112,7 @@ public class GameManager : MonoBehaviour
                 // In deathmatch the player spawns at the team 1 spawn point but keeps the arena as
                 // its current point and is sent into it; elsewhere it respawns at a random other
                 // point.
-                if (activeMoveToPoint.IfDeathMatchPoint())
+                if (activeMoveToPoint != null && activeMoveToPoint.IfDeathMatchPoint())
                 {
                     respawnMoveToPoint = ObjectReferences.moveToPointManager.GetDeathMatchSpawnsPointPlayer(1);
                     mainBotController.SetCurrentMoveToPoint(activeMoveToPoint);
@@ -124,12 +124,13 @@ public class GameManager : MonoBehaviour
                 else
                 {
                     respawnMoveToPoint =
-                        ObjectReferences.moveToPointManager.GetRandomMoveToPoint(activeMoveToPoint.name);
+                        ObjectReferences.moveToPointManager.GetRandomMoveToPoint(
+                            activeMoveToPoint != null ? activeMoveToPoint.name : string.Empty);
                     mainBotController.SetCurrentMoveToPoint(respawnMoveToPoint);
                 }
 
                 mainBotController.Activate(respawnMoveToPoint.GetRandomPosition(1));
-                if (activeMoveToPoint.IfDeathMatchPoint())
+                if (activeMoveToPoint != null && activeMoveToPoint.IfDeathMatchPoint())
                 {
                     mainBotController.MoveToImportant(activeMoveToPoint.GetPosition(), 7, true);
                 }

@@ -70,13 +70,15 @@ public class GroundController : MonoBehaviour {
 
 	public void Deactivate() {
 		
-		// Only the signals are deactivated here; the ground object itself stays active.
+		// The signals are deactivated first, then the ground object itself.
 		if (IfActive ()) {
 			
 			foreach (SignalsZone zone in signalsZones) {
 				
 				zone.Deactivate();
 			}
+			
+			GetGameObject ().SetActive (false);
 		}
 	}
 

@@ -56,10 +56,11 @@ public class PanelSceneLoaderController : MonoBehaviour {
             // Rises at pgFillSpeed per second, so going from 0 to 1 takes about one second,
             // however fast the scene loads.
             pgCurrentValue+= Time.deltaTime*pgFillSpeed;
-            // After clamping, the value stays equal to the target, so OnFilledAction is raised
-            // again on every later frame.
+            // Once the target is reached, the value is clamped and the fill task ends, so
+            // OnFilledAction is raised once per TaskFill.
             if(pgCurrentValue>pgFinalValue){
                 pgCurrentValue= pgFinalValue;
+                task= Task.NONE;
                 if(OnFilledAction!=null)
                     OnFilledAction();
             }

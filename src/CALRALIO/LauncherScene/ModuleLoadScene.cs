@@ -117,8 +117,8 @@ namespace CALRALIO.LauncherScene{
 
         /** PanelSceneLoder callbacks **/
         void ListenerProgressbarFilledAction(){
-            // Filled fires on every frame while the bar sits at its target, so this also checks
-            // that the target is 1 and the scene is ready.
+            // Filled fires each time the bar reaches a target, so this also checks that the target
+            // is 1 and the scene is ready.
             if(panelSceneLoaderController.GetrProgressbarValue()==1){
                 if(task== Task.LAUNCH_SCENE){
                     panelSceneLoaderController.TaskSubstrateLvl2Show();

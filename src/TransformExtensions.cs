@@ -81,7 +81,7 @@ public static class TransformExtensions
     public static void SetLayerToAllChildrenWithName(this Transform target, string layer, string name)
     {
         for (int i = 0; i < target.childCount; i++)
-            SetLayerToAllChildren(target.GetChild(i), layer);
+            SetLayerToAllChildrenWithName(target.GetChild(i), layer, name);
 
         if(target.name == name)
         target.gameObject.layer = LayerMask.NameToLayer(layer);

@@ -18,16 +18,30 @@ namespace CALRALIO.Ngui
         private UILabel hashUiLable;
 
         /// <summary>
-        /// This runs when Unity creates the component, so the camera controller reference must
-        /// already exist by then. The subscription is never removed.
+        /// The camera move subscription is made while the component is enabled and removed when
+        /// it is disabled or destroyed.
         /// </summary>
         public DamageInfoController()
         {
             negativeColor = new Color(1, 0, 0, 0.6f);
             positiveColor = new Color(0, 1, 0, 0.6f);
             deactivateTimer = new CALRALIO_Timer();
+        }
 
-            ObjectReferences.cameraController.OnCameraMoveAction += ListenerCameraMoveAction;
+        private void OnEnable()
+        {
+            if (ObjectReferences.cameraController != null)
+            {
+                ObjectReferences.cameraController.OnCameraMoveAction += ListenerCameraMoveAction;
+            }
+        }
+
+        private void OnDisable()
+        {
+            if (ObjectReferences.cameraController != null)
+            {
+                ObjectReferences.cameraController.OnCameraMoveAction -= ListenerCameraMoveAction;
+            }
         }
 
         private UILabel GetUiLabel()

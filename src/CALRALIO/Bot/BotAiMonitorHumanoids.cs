@@ -190,9 +190,7 @@ namespace CALRALIO.Bot {
             }
 
             public int CompareTo(HumanoidInfoHolder other) {
-                // Never returns 0, so equal distances order arbitrarily; Sort still works because
-                // ties are rare and unstable order is acceptable here.
-                return sqrMagnitude >= other.GetSqrMagnitude() ? 1 : -1;
+                return sqrMagnitude.CompareTo(other.GetSqrMagnitude());
             }
         }
     }

@@ -322,10 +322,8 @@ namespace CALRALIO.Modules
 			
 			public int CompareTo( EarnedRewards other )
 			{
-				// Sorts in descending priority, so the highest values come first. Equal priorities
-				// return 1 both ways, which breaks the comparer contract, so the order among ties
-				// is not fixed.
-				return priority > other.priority ? -1 : 1;
+				// Sorts in descending priority, so the highest values come first.
+				return other.priority.CompareTo(priority);
 			}
 		}
     }

@@ -120,23 +120,19 @@ namespace CALRALIO.Bot.AiTasks2
                 isPointOutOffBattleZone = true;
             }
 
-            /// <summary>
-            /// Never returns 0 when a sort flag is set, so equal keys keep no fixed order in the
-            /// sort.
-            /// </summary>
             public int CompareTo(MoveToPoint other)
             {
                 if (isSortByMainBulletAngle)
                 {
                     // Ascending by angle, so index 0 holds the smallest angle among points above
                     // 95 degrees.
-                    return other.GetAngle() > GetAngle() ? -1 : 1;
+                    return GetAngle().CompareTo(other.GetAngle());
                 }
                 else if (isSortByFallBulletDist)
                 {
                     // Ascending by squared distance to the fall landing spot, so index 0 is the
                     // point nearest the blast center.
-                    return GetFallBulletDist() > other.GetFallBulletDist() ? -1 : 1;
+                    return other.GetFallBulletDist().CompareTo(GetFallBulletDist());
                 }
 
                 // With no sort flag set every pair compares equal, so sorting the interaction list

@@ -85,15 +85,15 @@ namespace CALRALIO.Players.AiMonitors {
             }
 
             /// <summary>
-            /// Higher fitness sorts first. This method never returns 0, so points with equal scores
-            /// do not keep any set order.
+            /// Higher fitness sorts first; points with equal scores compare as equal.
             /// </summary>
             public int CompareTo(AvailablePoint other){
                 if(GetPointFitness() > other.GetPointFitness()) {
                     return -1;
-                } else {
+                } else if(GetPointFitness() < other.GetPointFitness()) {
                     return 1;
                 }
+                return 0;
             }
 
         }

@@ -126,9 +126,10 @@ namespace CALRALIO.Players.AiMonitors {
             public int CompareTo(AvailablePoint other){
                 if(GetPointFitness() > other.GetPointFitness()) {
                     return -1;
-                } else {
+                } else if(GetPointFitness() < other.GetPointFitness()) {
                     return 1;
                 }
+                return 0;
             }
 
         }

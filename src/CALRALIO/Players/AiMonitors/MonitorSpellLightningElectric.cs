@@ -75,7 +75,7 @@ namespace CALRALIO.Players.AiMonitors {
 
 			public int CompareTo(AvailablePoint other) {
 				// The higher fitness comes first, giving a descending order.
-				return GetPointFitness() > other.GetPointFitness() ? -1 : 1;
+				return other.GetPointFitness().CompareTo(GetPointFitness());
 			}
 		}
 	}

@@ -83,7 +83,7 @@ namespace CALRALIO.Players.AiMonitors {
 			}
 
 			public int CompareTo(AvailablePoint other) {
-				return GetPointFitness() > other.GetPointFitness() ? -1 : 1;
+				return other.GetPointFitness().CompareTo(GetPointFitness());
 			}
 		}
 	}

@@ -81,7 +81,7 @@ namespace CALRALIO.Players.AiMonitors {
 			}
 
 			public int CompareTo(AvailableHumanoid other) {
-				return GetPointFitness() > other.GetPointFitness() ? -1 : 1;
+				return other.GetPointFitness().CompareTo(GetPointFitness());
 			}
 		}
 	}

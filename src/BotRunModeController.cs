@@ -193,8 +193,9 @@ public class BotRunModeController : MonoBehaviour {
 	/// returns null.
 	/// </summary>
 	public BotJumpMode GetBotJumpMode() {
-		return this.hashBotJumpMode ?? (this.hashBotJumpMode = this.GetComponent<BotJumpMode>() 
-		                                ?? this.GetGameObject().AddComponent<BotJumpMode>());
+		if (this.hashBotJumpMode == null) this.hashBotJumpMode = this.GetComponent<BotJumpMode>();
+		if (this.hashBotJumpMode == null) this.hashBotJumpMode = this.GetGameObject().AddComponent<BotJumpMode>();
+		return this.hashBotJumpMode;
 	}
 
 	public Transform GetTransform() {

@@ -131,7 +131,9 @@ public class BuyProvementPopup : MonoBehaviour {
     public MoveTo3D GetMoveTo3D()
     {
         // Reuses an existing MoveTo3D, or adds one the first time.
-        return hashMoveTo3D ?? (hashMoveTo3D = GetTransform().GetComponent<MoveTo3D>() ?? GetGameObject().AddComponent<MoveTo3D>());
+        if (hashMoveTo3D == null) hashMoveTo3D = GetTransform().GetComponent<MoveTo3D>();
+        if (hashMoveTo3D == null) hashMoveTo3D = GetGameObject().AddComponent<MoveTo3D>();
+        return hashMoveTo3D;
     }
 
     private enum Task

@@ -59,8 +59,12 @@ public class PanelRewards : Panel
     protected override void InitializeInherit ()
 	{
 		// Reuses an existing MoveTo3D or adds one. Both avatars start off-screen at x -720.
-		avatarWinMoveTo3D = avatarWin.GetComponent<MoveTo3D>() ?? avatarWin.gameObject.AddComponent<MoveTo3D>();
-        avatarLoseMoveTo3D = avatarLose.GetComponent<MoveTo3D>() ?? avatarLose.gameObject.AddComponent<MoveTo3D>();
+		avatarWinMoveTo3D = avatarWin.GetComponent<MoveTo3D>();
+		if (avatarWinMoveTo3D == null)
+			avatarWinMoveTo3D = avatarWin.gameObject.AddComponent<MoveTo3D>();
+        avatarLoseMoveTo3D = avatarLose.GetComponent<MoveTo3D>();
+        if (avatarLoseMoveTo3D == null)
+            avatarLoseMoveTo3D = avatarLose.gameObject.AddComponent<MoveTo3D>();
         avatarWinMoveTo3D.GetTransform ().localPosition = new Vector3 (-720, avatarWinMoveTo3D.GetTransform ().localPosition.y);
 		avatarLoseMoveTo3D.GetTransform ().localPosition = new Vector3 (-720, avatarLoseMoveTo3D.GetTransform ().localPosition.y);
 		avatarWinMoveTo3D.OnMovingStop += ListenerMoveToFinished;

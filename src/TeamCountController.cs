@@ -197,7 +197,9 @@ public class TeamCountController : MonoBehaviour
 	{
 		// Uses an existing MoveTo3D or adds one, and caches it so Awake and later moves share the
 		// same component.
-		return hashMoveTo3D ?? (hashMoveTo3D = GetTransform().GetComponent <MoveTo3D>() ?? GetGameObject().AddComponent <MoveTo3D>());
+		if (hashMoveTo3D == null) hashMoveTo3D = GetTransform().GetComponent <MoveTo3D>();
+		if (hashMoveTo3D == null) hashMoveTo3D = GetGameObject().AddComponent <MoveTo3D>();
+		return hashMoveTo3D;
 	}
 
 	/// <summary>

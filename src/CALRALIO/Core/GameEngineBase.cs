@@ -328,7 +328,9 @@ namespace CALRALIO.Core
 		{
 			// Cached; a GameEngineToken component is added if absent. Only holders of the engine's
 			// token can call token-gated methods.
-			return hashGameEngineToken ?? (hashGameEngineToken = GetComponent<GameEngineToken>() ?? gameObject.AddComponent<GameEngineToken>());
+			if (hashGameEngineToken == null) hashGameEngineToken = GetComponent<GameEngineToken>();
+			if (hashGameEngineToken == null) hashGameEngineToken = gameObject.AddComponent<GameEngineToken>();
+			return hashGameEngineToken;
 		}
 		protected GameObject GetGameObject()
 		{

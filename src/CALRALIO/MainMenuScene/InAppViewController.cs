@@ -242,7 +242,9 @@ namespace CALRALIO.MainMenuScene
         public MoveTo3DUI GetMoveTo3D()
         {
             // Adds a MoveTo3DUI component if the object has none, and caches it.
-            return hashMoveTo3D ?? (hashMoveTo3D = GetComponent<MoveTo3DUI>() ?? GetGameObject().AddComponent<MoveTo3DUI>());
+            if (hashMoveTo3D == null) hashMoveTo3D = GetComponent<MoveTo3DUI>();
+            if (hashMoveTo3D == null) hashMoveTo3D = GetGameObject().AddComponent<MoveTo3DUI>();
+            return hashMoveTo3D;
         }
 
         public GameObject GetGameObject()

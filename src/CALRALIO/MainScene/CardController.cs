@@ -96,7 +96,9 @@ namespace CALRALIO.MainScene
         public MoveTo3DUI GetMoveTo3D() {
             // Adds a MoveTo3DUI component the first time if the object has none, so the result is
             // never null.
-            return this.hashMoveTo3D ?? (this.hashMoveTo3D = base.GetComponent<MoveTo3DUI>() ?? this.GetGameObject().AddComponent<MoveTo3DUI>());
+            if (this.hashMoveTo3D == null) this.hashMoveTo3D = base.GetComponent<MoveTo3DUI>();
+            if (this.hashMoveTo3D == null) this.hashMoveTo3D = this.GetGameObject().AddComponent<MoveTo3DUI>();
+            return this.hashMoveTo3D;
         }
 
         /// <summary>

@@ -258,7 +258,9 @@ namespace CALRALIO.MainScene
 
 		public MoveTo3DUI GetMoveTo3D()
 		{
-			return hashMoveTo3D ?? (hashMoveTo3D = GetComponent<MoveTo3DUI>() ?? GetGameObject().AddComponent<MoveTo3DUI>());
+			if (hashMoveTo3D == null) hashMoveTo3D = GetComponent<MoveTo3DUI>();
+			if (hashMoveTo3D == null) hashMoveTo3D = GetGameObject().AddComponent<MoveTo3DUI>();
+			return hashMoveTo3D;
 		}
 	}
 }

@@ -120,7 +120,9 @@ namespace CALRALIO.MainScene
 		/// </summary>
 		private MoveTo3DUI GetScrollContainerMoveTo3D()
 		{
-			return hashScrollContainer ?? (hashScrollContainer = GetContainerRoot().GetComponent<MoveTo3DUI>() ?? GetContainerRoot().gameObject.AddComponent<MoveTo3DUI>());
+			if (hashScrollContainer == null) hashScrollContainer = GetContainerRoot().GetComponent<MoveTo3DUI>();
+			if (hashScrollContainer == null) hashScrollContainer = GetContainerRoot().gameObject.AddComponent<MoveTo3DUI>();
+			return hashScrollContainer;
 		}
 
 		public ScrollRect GetContainerScrollRect()

@@ -235,17 +235,23 @@ namespace CALRALIO.MainScene
         /// </summary>
         public MoveTo3DUI GetPrevButtonMoveTo3D()
         {
-            return this.hashPrevButtonMoveTo3D ?? (this.hashPrevButtonMoveTo3D = this.prevButton.GetComponent<MoveTo3DUI>() ?? this.prevButton.gameObject.AddComponent<MoveTo3DUI>());
+            if (this.hashPrevButtonMoveTo3D == null) this.hashPrevButtonMoveTo3D = this.prevButton.GetComponent<MoveTo3DUI>();
+            if (this.hashPrevButtonMoveTo3D == null) this.hashPrevButtonMoveTo3D = this.prevButton.gameObject.AddComponent<MoveTo3DUI>();
+            return this.hashPrevButtonMoveTo3D;
         }
 
         public MoveTo3DUI GetNextButtonMoveTo3D()
         {
-            return this.hashNextButtonMoveTo3D ?? (this.hashNextButtonMoveTo3D = this.nextButton.GetComponent<MoveTo3DUI>() ?? this.nextButton.gameObject.AddComponent<MoveTo3DUI>());
+            if (this.hashNextButtonMoveTo3D == null) this.hashNextButtonMoveTo3D = this.nextButton.GetComponent<MoveTo3DUI>();
+            if (this.hashNextButtonMoveTo3D == null) this.hashNextButtonMoveTo3D = this.nextButton.gameObject.AddComponent<MoveTo3DUI>();
+            return this.hashNextButtonMoveTo3D;
         }
 
         public MoveTo3DUI GetPlayButtonMoveTo3D()
         {
-            return this.hashPlayButtonMoveTo3D ?? (this.hashPlayButtonMoveTo3D = this.playButton.GetComponent<MoveTo3DUI>() ?? this.playButton.gameObject.AddComponent<MoveTo3DUI>());
+            if (this.hashPlayButtonMoveTo3D == null) this.hashPlayButtonMoveTo3D = this.playButton.GetComponent<MoveTo3DUI>();
+            if (this.hashPlayButtonMoveTo3D == null) this.hashPlayButtonMoveTo3D = this.playButton.gameObject.AddComponent<MoveTo3DUI>();
+            return this.hashPlayButtonMoveTo3D;
         }
     }
 }

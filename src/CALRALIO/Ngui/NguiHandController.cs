@@ -142,7 +142,9 @@ namespace CALRALIO.Ngui
 
         public MoveTo3D GetMoveTo3D()
         {
-           return hashMoveTo3D ?? (hashMoveTo3D = GetComponent<MoveTo3D>() ?? gameObject.AddComponent<MoveTo3D>());
+           if (hashMoveTo3D == null) hashMoveTo3D = GetComponent<MoveTo3D>();
+           if (hashMoveTo3D == null) hashMoveTo3D = gameObject.AddComponent<MoveTo3D>();
+           return hashMoveTo3D;
         }
 
         public GameObject GetGameObject()

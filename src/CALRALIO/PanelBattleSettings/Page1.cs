@@ -511,7 +511,9 @@ namespace CALRALIO.PanelBattleSettings {
         MoveTo3DUI GetMoveTo3D () {
             // The MoveTo3DUI is cached after the first lookup and is added if the object has none,
             // so Awake can subscribe before anything else runs.
-            return hashMoveTo3D ?? (hashMoveTo3D = GetComponent<MoveTo3DUI>() ?? gameObject.AddComponent<MoveTo3DUI>());
+            if (hashMoveTo3D == null) hashMoveTo3D = GetComponent<MoveTo3DUI>();
+            if (hashMoveTo3D == null) hashMoveTo3D = gameObject.AddComponent<MoveTo3DUI>();
+            return hashMoveTo3D;
         }
     }
 }

@@ -197,7 +197,9 @@ namespace CALRALIO.PanelBattleSettings {
         }
 
         MoveTo3DUI GetMoveTo3D () {
-            return hashMoveTo3D ?? (hashMoveTo3D = GetComponent<MoveTo3DUI>() ?? gameObject.AddComponent<MoveTo3DUI>());
+            if (hashMoveTo3D == null) hashMoveTo3D = GetComponent<MoveTo3DUI>();
+            if (hashMoveTo3D == null) hashMoveTo3D = gameObject.AddComponent<MoveTo3DUI>();
+            return hashMoveTo3D;
         }
     }
 }

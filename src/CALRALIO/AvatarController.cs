@@ -459,8 +459,8 @@ namespace CALRALIO
             /// </summary>
             public int GetLeftCardsForWin()
             {
-                int plus                          = 100 % percentPerCard == 0 ? 0 : 1;
-                return ((int)100 / percentPerCard) - avatarStatisticsController.GetCardsCount() + plus;
+                int plus                          = fullPercentValue % percentPerCard == 0 ? 0 : 1;
+                return (fullPercentValue / percentPerCard) - avatarStatisticsController.GetCardsCount() + plus;
             }
 
 

@@ -223,7 +223,7 @@ namespace CALRALIO.MainScene
 			foreach (MoveToPointController control in this.moveToPointControllerList) {
 				if (control.check) {
 					control.check = false;
-					var chkCanReach = this.IfCanReachMainPoint (control);
+					this.IfCanReachMainPoint (control);
 				}
 			}
 		}

@@ -40,8 +40,8 @@ namespace CALRALIO.Core
 		/// Counts FixedUpdate calls; the objects registered through Asd are activated once, when it
 		/// reaches 60.
 		/// </summary>
-		private int asd1;
-		private List<GameObject> asd = new List<GameObject>();
+		private int fixedUpdatesCount;
+		private List<GameObject> objectsToActivate = new List<GameObject>();
 
 		protected abstract List<Type> GetModulesList();
 		protected abstract List<Type> GetManagersList();
@@ -65,7 +65,7 @@ namespace CALRALIO.Core
 
 		public void Asd(GameObject gameObject)
 		{
-			asd.Add(gameObject);
+			objectsToActivate.Add(gameObject);
 		}
 
 		private void Start()
@@ -119,9 +119,9 @@ namespace CALRALIO.Core
 		private void FixedUpdate()
 		{
 			// The increment keeps going past 60, so the activation runs only once.
-			if((asd1 += 1) == 60)
+			if((fixedUpdatesCount += 1) == 60)
 			{
-				foreach(GameObject a in asd)
+				foreach(GameObject a in objectsToActivate)
 				{
 					a.SetActive(true);
 				}

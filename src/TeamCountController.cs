@@ -31,10 +31,10 @@ public class TeamCountController : MonoBehaviour
 	private GameObject hashGameObject;
 	private MoveTo3D hashMoveTo3D;
 
-	private Task task1;
-	private TaskState task1State;
-	private Task task2;
-	private TaskState task2State;
+	private Task moveTask;
+	private TaskState moveTaskState;
+	private Task pointsTask;
+	private TaskState pointsTaskState;
 
 	private int team;
 	private int value;
@@ -63,7 +63,7 @@ public class TeamCountController : MonoBehaviour
 	{
 		// The label counts up toward value in steps of 2 every 0.05s; e.g. going from 10 to 15
 		// shows 12, 14, then 15, since 16 would overshoot and the final value is written instead.
-		if (task2 == Task.ADD_POINTS_WITH_ANIMATION && task2State != TaskState.COMPLETED) {
+		if (pointsTask == Task.ADD_POINTS_WITH_ANIMATION && pointsTaskState != TaskState.COMPLETED) {
 			if (animatedAddValueTimer.IfReady ()) {
 				animatedAddValueTimer.Wait (0.05f);
 
@@ -75,7 +75,7 @@ public class TeamCountController : MonoBehaviour
 				// until the next tick steps past and completes it.
 				if (newNumber > GetValue ()) {
 					countLable.text = value.ToString ();
-					task2State = TaskState.COMPLETED;
+					pointsTaskState = TaskState.COMPLETED;
 					if (OnTaskCompleteEvent != null) {
 						OnTaskCompleteEvent.Invoke (this);
 					}
@@ -88,8 +88,8 @@ public class TeamCountController : MonoBehaviour
 
 	public void MoveToCenter()
 	{
-		task1 = Task.MOVE_TO_CENTEER;
-		task1State = TaskState.PROCESSING;
+		moveTask = Task.MOVE_TO_CENTEER;
+		moveTaskState = TaskState.PROCESSING;
 
 		// Any team number other than 1 uses the team 2 positions.
 		string panelPosition = (team == 1) ? "Team1CountCenterPosition" : "Team2CountCenterPosition";
@@ -99,8 +99,8 @@ public class TeamCountController : MonoBehaviour
 
 	public void MoveToTop()
 	{
-		task1 = Task.MOVE_TO_TOP;
-		task1State = TaskState.PROCESSING;
+		moveTask = Task.MOVE_TO_TOP;
+		moveTaskState = TaskState.PROCESSING;
 
 		string panelPosition = (team == 1) ? "Team1CountPosition" : "Team2CountPosition";
 		Vector3 targetPosition = ObjectReferences.topLeftAnchor.GetPanelPositionsHolder().GetPosition(panelPosition);
@@ -114,9 +114,9 @@ public class TeamCountController : MonoBehaviour
 	public bool IfTaskCompleted(Task task)
 	{
 		if (task == Task.ADD_POINTS_WITH_ANIMATION) {
-			return task2 == task && task2State == TaskState.COMPLETED;
+			return pointsTask == task && pointsTaskState == TaskState.COMPLETED;
 		}
-		return task1 == task && task1State == TaskState.COMPLETED;
+		return moveTask == task && moveTaskState == TaskState.COMPLETED;
 	}
 
 	/**
@@ -126,13 +126,13 @@ public class TeamCountController : MonoBehaviour
 	{
 		// A stop with no move task set, such as a move started elsewhere, fires no completion
 		// event.
-		if (task1 == Task.MOVE_TO_CENTEER) {
-			task1State = TaskState.COMPLETED;
+		if (moveTask == Task.MOVE_TO_CENTEER) {
+			moveTaskState = TaskState.COMPLETED;
 			if (OnTaskCompleteEvent != null) {
 				OnTaskCompleteEvent.Invoke (this);
 			}
-		} else if (task1 == Task.MOVE_TO_TOP) {
-			task1State = TaskState.COMPLETED;
+		} else if (moveTask == Task.MOVE_TO_TOP) {
+			moveTaskState = TaskState.COMPLETED;
 			if (OnTaskCompleteEvent != null) {
 				OnTaskCompleteEvent.Invoke (this);
 			}
@@ -166,8 +166,8 @@ public class TeamCountController : MonoBehaviour
 		else {
 			// Repeated animated adds just extend the running count-up from the current label
 			// toward the new total.
-			task2 = Task.ADD_POINTS_WITH_ANIMATION;
-			task2State = TaskState.PROCESSING;
+			pointsTask = Task.ADD_POINTS_WITH_ANIMATION;
+			pointsTaskState = TaskState.PROCESSING;
 		}
 	}
 
@@ -207,11 +207,11 @@ public class TeamCountController : MonoBehaviour
 	/// </summary>
 	public Task GetTask()
 	{
-		return this.task1;
+		return this.moveTask;
 	}
 
 	public TaskState GetTaskState()
 	{
-		return this.task1State;
+		return this.moveTaskState;
 	}
 }

@@ -232,7 +232,7 @@ namespace CALRALIO.Bullets
             }
 
             // Only fire shots forward move-vector changes. The cast relies on every FIRE_BULLET
-            // being a MainBullet.
+            // being a MainBullet. Like the destroy listener, this stays across pool reuse.
             if (bulletController.GetBulletType() == BulletTypes.BulletType.FIRE_BULLET)
             {
                 ((MainBullet)bulletController).OnMoveVectorChangeAction += ListenerMainBulletMoveVectorChangeAction;
@@ -249,11 +249,6 @@ namespace CALRALIO.Bullets
             if(OnBulletDestroyAction != null)
             {
                 OnBulletDestroyAction(bulletController);
-            }
-
-            if (bulletController.GetBulletType() == BulletTypes.BulletType.FIRE_BULLET)
-            {
-                ((MainBullet)bulletController).OnMoveVectorChangeAction -= ListenerMainBulletMoveVectorChangeAction;
             }
 
             float volume = 1f;
@@ -400,8 +395,6 @@ namespace CALRALIO.Bullets
             {
                 case BulletTypes.BulletType.FIRE_BULLET:
                     mainBullet = mainBulletFirePoolContainer.GetObject();
-                    mainBullet.OnMoveVectorChangeAction -= ListenerMainBulletMoveVectorChangeAction;
-                    mainBullet.OnMoveVectorChangeAction += ListenerMainBulletMoveVectorChangeAction;
                     break;
                 case BulletTypes.BulletType.ICE_BULLET:
                     mainBullet = mainBulletIcePoolContainer.GetObject();

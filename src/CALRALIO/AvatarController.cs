@@ -214,13 +214,12 @@ namespace CALRALIO
             {
                 prevPoint                         = currentPoint;
                 currentPoint                      = movingToPoint;
+                task                              = Task.NONE;
 
                 if(OnChangePointFinishedEvent != null)
                 {
                     OnChangePointFinishedEvent(this, isWrap);
                 }       
-
-                task                              = Task.NONE;
             }
 
 

@@ -184,6 +184,22 @@ public class TournamentTests
 	}
 
 	[Fact]
+	public void AMoveThatAFinishedMoveStartsIsCarriedOut()
+	{
+		EngineLoop.Reset();
+		SceneLoaderObject.GetInstance().LoadTurnamentScene(false);
+		SaveTournament(new[] { 1, 6, 9 }, new[] { Cards(1), Cards(1), Cards(1) }, 12);
+		GameEngine engine = Build();
+		EngineLoop.Frame();
+		AvatarController avatar = engine.GetManager<AvatarManager>().GetAvatarControllerList()[2];
+
+		// A chained move: on reaching 10, the avatar goes on to 11.
+		avatar.OnChangePointFinishedEvent += (script, isWrap) => { if(script.GetCurrentPoint() == Point(engine, 10)) script.MoveToPoint(Point(engine, 11), true); };
+		avatar.MoveToPoint(Point(engine, 10), true, true);
+		Assert.True(RunUntil(() => avatar.GetCurrentPoint() == Point(engine, 11), 100));
+	}
+
+	[Fact]
 	public void J6_MeetingTheMainPlayerShowsThePreBattleStatsAndTheBattleResultDecidesTheMeeting()
 	{
 		EngineLoop.Reset();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using CALRALIO.Bot;
+using CALRALIO.Bot.AiTasks2;
 using CALRALIO.Bullets;
 using CALRALIO.Core;
 using CALRALIO.Humanoid;
@@ -11,6 +12,7 @@ using CALRALIO.Ngui;
 using CALRALIO.Types.BulletTypes;
 using CALRALIO.Types.GameObjectTypes;
 using CALRALIO.Types.ModifierTypes;
+using CALRALIO.Types.MoveTaskTypes;
 using CALRALIO.Types.SpellTypes;
 using Xunit;
 
@@ -157,6 +159,24 @@ public class BattleTests
 		weapon.ListenerAnimationShotEvent();
 		Assert.Equal(BulletType.FIRE_BULLET, ObjectReferences.bulletsManagerSettings.GetBulletControllers().Last().GetBulletType());
 		Assert.True(weapon.IfHasBullet(SpellType.ICE_BULLET));
+	}
+
+	[Fact]
+	public void AMoveToThePositionTheHumanoidStandsAtEnds()
+	{
+		EngineLoop.Reset();
+		BattleScene.Objects scene = BattleScene.Build();
+		Assert.True(BattleScene.RunUntilLaunched());
+		BotController player = scene.gameManager.GetMainBotController();
+		// The bot AI's walk to a point, driven alone: the humanoid is already there.
+		player.DeactivateHumanoidAi();
+		var move = new MoveToPosition(MoveTaskType.MOVE_TO_POSITION, player, player.GetPosition());
+		for(int i = 0; i < 10 && !move.IfFinished(); i++)
+		{
+			move.Update();
+			EngineLoop.Frame();
+		}
+		Assert.True(move.IfFinished());
 	}
 
 	[Fact]

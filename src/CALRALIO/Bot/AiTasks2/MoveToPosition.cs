@@ -40,8 +40,6 @@ namespace CALRALIO.Bot.AiTasks2
 
         public override void Update()
         {
-            // The FINISHED state is never read by IfFinished, which is not overridden here, so
-            // this task still reports unfinished.
             switch (state)
             {
                 case State.ACTIVATE_MOVEMENT:
@@ -59,6 +57,13 @@ namespace CALRALIO.Bot.AiTasks2
 
                     break;
             }
+        }
+
+        //=================================================================================
+
+        public override bool IfFinished()
+        {
+            return state == State.FINISHED;
         }
 
         //=================================================================================
